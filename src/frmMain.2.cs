@@ -179,13 +179,15 @@ namespace MimeTec.Shoper
 
         /// <summary>
         /// Fills a shop's goods list from a JSON object of ingredient id to quantity, shows a
-        /// status line for it and registers it in MyShops.
+        /// status line and the shop's row for it and registers it in MyShops.
         /// </summary>
         private void LoadGoods(Shop shop, JavaScriptObject jso_goods)
         {
             try
             {
                 string state = "";
+                // The same result in the row state AddShop shows.
+                string goodsState = "";
 
                 // Closed shops keep their goods untouched and get an empty status text.
                 if (shop.isOpen)
@@ -231,10 +233,12 @@ namespace MimeTec.Shoper
                     if (unlock_no > 0)
                     {
                         state = "（已撤销进货任务）";
+                        goodsState = "min_goods";
                     }
                     else if (max_no == shop.goods.Count)
                     {
                         state = "（进货已满级）";
+                        goodsState = "full_goods";
                     }
                     else
                     {
@@ -246,7 +250,8 @@ namespace MimeTec.Shoper
                 Invoke(new MethodInvoker(delegate
                         {
                             ShowProgressTitle("新餐厅：" + shop.name + state);
-                            progressScan.Visible = false;
+                            pBar.Visible = false;
+                            AddShop(shop, goodsState);
                         }
                 ));
 
@@ -316,8 +321,8 @@ namespace MimeTec.Shoper
                     }
                 }
 
-                // 电梯已满级
-                if (num == 5)
+                // 电梯已满级: the parameter list has no entry for the lowest shop's level.
+                if (num == -1 || MyShops[num].deliveryUpgrade >= jarr0.Count)
                 {
                     break;
                 }
@@ -498,14 +503,14 @@ namespace MimeTec.Shoper
                             break;
                         case "report":
                             {
-                                // The report line is filled from date, customer count and the
-                                // rounded value of total_income / num_customers * 100.
+                                // The report line is filled from date, customer count, total income
+                                // and the rounded value of total_income / num_customers * 100.
                                 DateTime date = Convert.ToDateTime(jso["date"]);
                                 int n_customer = Convert.ToInt32(jso["num_customers"]);
                                 double total_income = Convert.ToDouble(jso["total_income"]);
                                 double total_customers = Convert.ToDouble(jso["num_customers"]);
                                 string str = "在{0}，您成功招募了{1}位顾客，获得了{2}金币。超过{3}%的开心牧场好友被您击败了。";
-                                str = string.Format(str, date, n_customer, Convert.ToInt32(total_income / total_customers * 100));
+                                str = string.Format(str, date, n_customer, total_income, Convert.ToInt32(total_income / total_customers * 100));
                                 ShowLog(str, LogStyle.Report);
                             }
                             break;

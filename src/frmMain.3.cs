@@ -24,9 +24,7 @@ using System.Collections.Generic;
 
 using FluorineFx;
 
-using FluorineFx.IO;
 using FluorineFx.Json;
-using FluorineFx.AMF3;
 
 #endregion
 
@@ -189,6 +187,7 @@ namespace MimeTec.Shoper
                 if (userseObj == null)
                     return;
                 UpdateDataInfo data = new UpdateDataInfo();
+                data.shop = shop as Shop;
                 data.userData = userseObj["temp_data"] as JavaScriptObject;
 
                 if (data.userData == null)
@@ -322,6 +321,7 @@ namespace MimeTec.Shoper
 
 
                 UpdateDataInfo udi = new UpdateDataInfo();
+                udi.customer = data as Customer;
                 udi.userData = (responseObject["user"] as JavaScriptObject)["temp_data"] as JavaScriptObject;
 
                 (data as Customer).sat += 1;

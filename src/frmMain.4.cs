@@ -247,16 +247,6 @@ namespace MimeTec.Shoper
                 break;
             }
         }
-        /// <summary>
-        /// Holds one id so that its Find method can serve as a Predicate&lt;QFriend&gt; matching on
-        /// QFriend.id.
-        /// </summary>
-        class FindQFriendClass
-        {
-            int id;
-            public FindQFriendClass(int sid) { id = sid; }
-            public bool Find(QFriend frd) { return (frd.id == id); }
-        }
 
         /// <summary>
         /// 建造商铺

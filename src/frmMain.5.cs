@@ -315,7 +315,7 @@ namespace MimeTec.Shoper
             try
             {
                 tlabTitle.Text = MyTitle;
-                webAD.Navigate("http://www.toolsite.example/");
+                webAD.Navigate(GameVars.adUrl);
                 Invoke(new MethodInvoker(SetHotKey));
                 ShowLog(Constant.ScanTipWithHotKey + UserConfig.HotKey.ToString());
                 Thread sThread = new Thread(new ThreadStart(InitData));
@@ -328,13 +328,24 @@ namespace MimeTec.Shoper
         }
 
         /// <summary>
-        /// Chooses the action by the clicked item's displayed text, so the case strings must match
-        /// the toolbar captions exactly or the click does nothing.
+        /// Chooses the action by the clicked button. The captions are hidden strings, so each
+        /// button is mapped to its case here; the scan button stops a running scan and starts one
+        /// otherwise.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void toolStrip1_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
             string text = e.ClickedItem.Text;
+            if (e.ClickedItem == toolScan)
+                text = (ScanThread != null && ScanThread.IsAlive) ? "停止自由" : "自由模式";
+            else if (e.ClickedItem == toolRefresh)
+                text = "刷新商店";
+            else if (e.ClickedItem == toolStripButton1)
+                text = "种植采集";
+            else if (e.ClickedItem == toolStripButton2)
+                text = "设置";
+            else if (e.ClickedItem == toolStripButton4)
+                text = "退出";
             switch (text)
             {
                 case "自由模式": StartScanThread(); break;

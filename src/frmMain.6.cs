@@ -422,7 +422,7 @@ namespace MimeTec.Shoper
             {
                 if (javaScriptObject != null)
                 {
-                    foreach (Goods goods in (shop as Shop).goods)
+                    foreach (Good goods in (shop as Shop).goods)
                     {
                         if ((int)javaScriptObject["good_id"] == goods.id)
                         {
@@ -447,7 +447,7 @@ namespace MimeTec.Shoper
             else
             {
                 int num2 = 0;
-                foreach (Goods goods in (shop as Shop).goods)
+                foreach (Good goods in (shop as Shop).goods)
                 {
                     if (goods.quantity == 100)
                         ++num2;

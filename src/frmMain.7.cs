@@ -17,7 +17,7 @@ namespace MimeTec.Shoper
 {
 	public partial class frmMain : Form
 	{
-		private enum LogStyle
+		public enum LogStyle
 		{
 			Normal,
 			Events,
@@ -36,6 +36,12 @@ namespace MimeTec.Shoper
 
 		private sealed partial class x
 		{
+			public frmMain cl;
+
+			public int coins;
+
+			public int love;
+
 			internal void AddCoinsAndLove()
 			{
 				// labGB.Text must parse as an integer or Convert.ToInt32 throws; for example "120"

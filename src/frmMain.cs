@@ -21,7 +21,6 @@ namespace MimeTec.Shoper
 {
     public partial class frmMain : Form
     {
-        private System.ComponentModel.IContainer components = null;
         /// <summary>
         /// Holds the friend-scan worker created by StartScanThread; it is a background thread, so
         /// it does not keep the process alive.
@@ -39,6 +38,7 @@ namespace MimeTec.Shoper
         public frmMain()
         {
             InitializeComponent();
+            Program.MainForm = this;
         }
 
         /// <summary>
@@ -90,29 +90,25 @@ namespace MimeTec.Shoper
         /// <summary>
         /// Safe to call from any thread: Invoke marshals the text-box update to the UI thread and
         /// blocks the caller until it finishes, and the file write then runs on the caller's
-        /// thread.
+        /// thread. DLog writes the line in the style's font and colour.
         /// </summary>
         private void ShowLog(string msg, LogStyle style)
         {
             this.Invoke(new MethodInvoker(delegate
             {
-                this.textBox1.SuspendLayout();
+                this.txtLog.SuspendLayout();
                 // Keeps the box bounded. Once the text passes 20000 characters the oldest 10000
                 // are dropped before appending, so the length stays roughly between 10000 and
                 // 20000 plus the newest message.
-                if (this.textBox1.Text.Length>20000)
-                    this.textBox1.Text = this.textBox1.Text.Remove(0, 10000);
-                this.textBox1.Text += "\r\n";
-                this.textBox1.Text += msg;
-                // Moving the caret to the end and then scrolling to it keeps the newest line in
-                // view.
-                this.textBox1.SelectionStart = this.textBox1.Text.Length;
-                this.textBox1.ScrollToCaret();
+                if (this.txtLog.Text.Length>20000)
+                    this.txtLog.Text = this.txtLog.Text.Remove(0, 10000);
+                // DLog appends the time and the message and scrolls the newest line into view.
+                this.DLog(msg, style);
                 // If the text is still near the limit after appending, the whole box content is
                 // also written to the log file in addition to the single message written below.
-                if (this.textBox1.Text.Length > 19999)
-                    this.WriteLog(this.textBox1.Text);
-                this.textBox1.ResumeLayout();
+                if (this.txtLog.Text.Length > 19999)
+                    this.WriteLog(this.txtLog.Text);
+                this.txtLog.ResumeLayout();
             }));
             // The message is written to the file after the UI update completes, from the calling
             // thread.
@@ -157,7 +153,7 @@ namespace MimeTec.Shoper
             if (d == null)
                 d = new MethodInvoker(delegate()
                 {
-                    this.lblProgress.Text = msg;
+                    this.DStatus(msg);
                 });
             try
             {
@@ -320,7 +316,7 @@ namespace MimeTec.Shoper
         }
 
         /// <summary>
-        /// Credits a received gift: types 1–4 add quantity to the cash, cost, coin and exp fields,
+        /// Credits a received gift: types 1–4 add quantity to the silver, love, gold and exp fields,
         /// type 5 only logs, and type 6 or any other value does nothing.
         /// </summary>
         private void ShowGift(int type, int quantity, int wareid)
@@ -334,7 +330,7 @@ namespace MimeTec.Shoper
                         {
                             // The field's current text is parsed as an integer on the UI thread
                             // before quantity is added.
-                            this.gCash.Text = Convert.ToString(Convert.ToInt32(this.gCash.Text) + quantity);
+                            this.AddSB(quantity);
                         });
                     this.Invoke(d);
                     ShowLog("[赠送]干了票体积四级的三文鱼，获得福寿币" + quantity);
@@ -343,7 +339,7 @@ namespace MimeTec.Shoper
                     if (d == null)
                         d = new MethodInvoker(delegate()
                         {
-                            this.gCost.Text = Convert.ToString(Convert.ToInt32(this.gCost.Text) + quantity);
+                            this.AddLove(quantity);
                         });
                     this.Invoke(d);
                     ShowLog("[赠送]终于通过了阿木的考验，获得首页推荐机会，获得黑珍珠" + quantity);
@@ -352,7 +348,7 @@ namespace MimeTec.Shoper
                     if (d == null)
                         d = new MethodInvoker(delegate()
                         {
-                            this.gCoin.Text = Convert.ToString(Convert.ToInt32(this.gCoin.Text) + quantity);
+                            this.AddGB(quantity);
                         });
                     this.Invoke(d);
                     ShowLog("[赠送]找酸菜鱼鱼汤泡馍摸到了金币，获得游戏币" + quantity);
@@ -361,7 +357,7 @@ namespace MimeTec.Shoper
                     if (d == null)
                         d = new MethodInvoker(delegate()
                         {
-                            this.gExp.Text = Convert.ToString(Convert.ToInt32(this.gExp.Text) + quantity);
+                            this.AddXp(quantity);
                         });
                     this.Invoke(d);
                     ShowLog("[赠送]装修引发的超新星爆炸揭示宇宙演化秘密获得犀牛角，经验值" + quantity);
@@ -443,9 +439,9 @@ namespace MimeTec.Shoper
             {
                 this.Invoke(new MethodInvoker(delegate()
                 {
-                    // The pool box is enabled only while a refresh runs and is disabled and reset
-                    // to its first item at the end of every cycle.
-                    this.cboPool.Enabled = true;
+                    // The refresh button is off while a cycle runs and is turned on again at the
+                    // end of every cycle, so that a click can start the next one.
+                    this.DisableloadShop();
                 }));
                 try
                 {
@@ -489,12 +485,11 @@ namespace MimeTec.Shoper
                     //展示基本信息
                     this.Invoke(new MethodInvoker(delegate()
                     {
-                        this.txtTown.Text = user["townName"] as string;
-                        this.txtKitchen.Text = user["kitchenName"] as string;
-                        this.gCash.Text = Convert.ToString(Convert.ToInt32(user["cash"]));
-                        this.gCost.Text = Convert.ToString(Convert.ToInt32(user["cost"]));
-                        this.gCoin.Text = Convert.ToString(Convert.ToInt32(user["coin"]));
-                        this.gExp.Text = Convert.ToString(Convert.ToInt32(user["exp"]));
+                        this.toolStripStatusLabel3.Text = user["townName"] + " " + user["kitchenName"];
+                        this.labSB.Text = Convert.ToString(Convert.ToInt32(user["cash"]));
+                        this.plabLove.Value = Convert.ToInt32(user["cost"]);
+                        this.labGB.Text = Convert.ToString(Convert.ToInt32(user["coin"]));
+                        this.plabXp.Value = Convert.ToInt32(user["exp"]);
                     }));
                     // 领取收集品
                     Thread thread1 = new Thread(new ThreadStart(CheckAllCollection));
@@ -520,7 +515,7 @@ namespace MimeTec.Shoper
                     // position used when placing orders.
                     JavaScriptArray shops = user["shops"] as JavaScriptArray;
                     JavaScriptArray sys_shops = user["sys_shops"] as JavaScriptArray;
-                    int loadshops = Convert.ToInt32(user["shops"]);
+                    int loadshops = Convert.ToInt32(user["maxShopCount"]);
                     for (int i = 0; i < shops.Count; i++)
                     {
                         JavaScriptObject shop = shops[i] as JavaScriptObject;
@@ -572,7 +567,7 @@ namespace MimeTec.Shoper
                     }
                     if (UserConfig.BuildNewShop)
                     {
-                        // A new shop is considered only when the user's shops value exceeds the
+                        // A new shop is considered only when the user's slot maximum exceeds the
                         // number of shop entries returned, and only if the BuildNewShop option is
                         // on.
                         if (loadshops > shops.Count)
@@ -607,11 +602,7 @@ namespace MimeTec.Shoper
                     // loop carries on to the next cycle.
                     this.WriteLog("获取商铺信息失败。配置文件可能出错" + er.Message);
                 }
-                this.Invoke(new MethodInvoker(delegate()
-                {
-                    this.cboPool.Enabled = false;
-                    this.cboPool.SelectedIndex = 0;
-                }));
+                this.Invoke(new MethodInvoker(this.EnableLoadShop));
                 // The interval between cycles is taken from UserConfig.RefreshShop, in seconds.
                 Thread.Sleep(UserConfig.RefreshShop * 1000);
             }
@@ -658,7 +649,7 @@ namespace MimeTec.Shoper
                 this.Invoke(new MethodInvoker(delegate()
                 {
                     // Resets the button caption after each round.
-                    this.button1.Text = "开始";
+                    this.toolScan.Text = "开始";
                 }));
                 Thread.Sleep(UserConfig.ScanSecend * 1000);
             }
