@@ -1,0 +1,194 @@
+/*
+ * Runs the program as its start command does, once per test: a fresh game-server stand-in on a
+ * free loopback port, and Shoper.exe's Main in an AppDomain of its own (the program keeps its
+ * session and settings in statics, so each run needs its own), pointed at that server.
+ * AppDriver lives in the program's domain and reads or drives the window on its own thread.
+ */
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows.Forms;
+using MimeTec.Shoper.Stubs;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MimeTec.Shoper.Tests
+{
+    public sealed class Game : IDisposable
+    {
+        public const string Uid = "10001";
+        public const string Session = "stub-session-10001";
+        static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
+
+        [DllImport("__Internal")]
+        static extern int mono_runtime_set_main_args(int argc, string[] argv);
+
+        static Game()
+        {
+            // Under the test host, Application.StartupPath would be the host's folder: make it
+            // Shoper.exe's, where its Configs, Samples and settings file are.
+            mono_runtime_set_main_args(1, new[] { Path.Combine(Bin, "Shoper.exe") });
+        }
+
+        public readonly GameServer Server;
+        public readonly AppDriver App;
+        readonly int port;
+
+        public Game()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            Server = new GameServer(Path.Combine(Bin, "seed.json"), Path.Combine(Bin, "Configs"));
+            Server.Start(port);
+            AppDomainSetup setup = new AppDomainSetup();
+            setup.ApplicationBase = Bin;
+            setup.ConfigurationFile = Path.Combine(Bin, "Shoper.exe.config");
+            AppDomain domain = AppDomain.CreateDomain("Shoper" + port, null, setup);
+            App = (AppDriver)domain.CreateInstanceAndUnwrap(typeof(AppDriver).Assembly.FullName, typeof(AppDriver).FullName);
+            string url = "http://127.0.0.1:" + port + "/";
+            App.SetStatic("GameVars", "bridgeUrl", url + "bridge");
+            App.SetStatic("GameVars", "bridgeUrl2", url + "bridge2");
+            App.SetStatic("GameVars", "adUrl", url + "ad");
+            // Only what a test switches on runs.
+            foreach (string name in new[] { "AutoScan", "RushBuy", "Delight", "Missions", "Orders", "BuildNewShop", "DeliveryUpgrade", "ScanPart" })
+                App.SetStatic("UserConfig", name, false);
+            App.SetStatic("UserConfig", "LoginType", 1);
+            App.SetStatic("UserConfig", "RefreshShop", 3600);
+        }
+
+        /// <summary>
+        /// Runs Main with the launcher's command line and waits for the account to load.
+        /// </summary>
+        public Game Start()
+        {
+            App.Start(Uid, Session);
+            WaitFor(() => App.Enabled("tool"), "the toolbar to be enabled");
+            return this;
+        }
+
+        public static void WaitFor(Func<bool> condition, string what, int seconds = 60)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                if (DateTime.Now > end)
+                    throw new TimeoutException("waited " + seconds + " s for " + what);
+                Thread.Sleep(200);
+            }
+        }
+
+        public void WaitLog(string text, int seconds = 60)
+        {
+            WaitFor(() => App.Log().Contains(text), "log: " + text + "\n--- log ---\n" + App.Log(), seconds);
+        }
+
+        public void Dispose()
+        {
+            Server.Stop();
+        }
+    }
+
+    /// <summary>
+    /// Created in the program's AppDomain; every member runs there.
+    /// </summary>
+    public sealed class AppDriver : MarshalByRefObject
+    {
+        static readonly Assembly Shoper = typeof(MimeTec.Shoper.Shop).Assembly;
+
+        public override object InitializeLifetimeService()
+        {
+            return null;
+        }
+
+        public void SetStatic(string type, string field, object value)
+        {
+            Shoper.GetType("MimeTec.Shoper." + type).GetField(field).SetValue(null, value);
+        }
+
+        public object GetStatic(string type, string field)
+        {
+            return Shoper.GetType("MimeTec.Shoper." + type).GetField(field).GetValue(null);
+        }
+
+        Form Form
+        {
+            get { return (Form)Shoper.GetType("MimeTec.Shoper.Program").GetField("MainForm").GetValue(null); }
+        }
+
+        public void Start(params string[] args)
+        {
+            Thread ui = new Thread(delegate() { Shoper.EntryPoint.Invoke(null, new object[] { args }); });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            Game.WaitFor(() => Form != null && Form.IsHandleCreated, "the main window");
+        }
+
+        /// <summary>
+        /// Runs f on the window's thread.
+        /// </summary>
+        T OnUi<T>(Func<T> f)
+        {
+            return (T)Form.Invoke(f);
+        }
+
+        object Field(string name)
+        {
+            return Form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(Form);
+        }
+
+        static object Property(object o, string name)
+        {
+            return o.GetType().GetProperty(name).GetValue(o, null);
+        }
+
+        public string Text(string control)
+        {
+            return OnUi(() => Property(Field(control), "Text") as string);
+        }
+
+        public bool Enabled(string control)
+        {
+            return OnUi(() => (bool)Property(Field(control), "Enabled"));
+        }
+
+        public string Log()
+        {
+            return Text("txtLog");
+        }
+
+        /// <summary>
+        /// A list view's rows, each as its cells joined by '|'.
+        /// </summary>
+        public string[] Rows(string listView)
+        {
+            return OnUi(() => ((ListView)Field(listView)).Items.Cast<ListViewItem>()
+                .Select(i => string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text))).ToArray());
+        }
+
+        /// <summary>
+        /// Clicks a toolbar button as the mouse does.
+        /// </summary>
+        public void Click(string item)
+        {
+            Form.BeginInvoke(new MethodInvoker(((ToolStripItem)Field(item)).PerformClick));
+        }
+
+        /// <summary>
+        /// Calls one of frmMain's methods on the calling thread, as its background threads do.
+        /// </summary>
+        public object Call(string method, params object[] args)
+        {
+            return Form.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(Form, args);
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using System.Linq;
+using Xunit;
+
+namespace MimeTec.Shoper.Tests
+{
+    public class LoadTests
+    {
+        [Fact]
+        public void LoadsTheAccountIntoTheWindow()
+        {
+            using (Game game = new Game().Start())
+            {
+                AppDriver app = game.App;
+                Game.WaitFor(() => app.Rows("lvwCustomers").Length == 3, "the customers");
+                Assert.Equal("10001", app.Text("labCode"));
+                Assert.Equal("小掌柜", app.Text("labMaster"));
+                Assert.Equal("1000", app.Text("labGB"));
+                // A collection complete in the seed is claimed during the load.
+                game.WaitLog("领取奖励餐厅");
+                Assert.Equal((string)game.Server.State["user"]["sell_money"], app.Text("labSB"));
+                Assert.Equal("3", app.Text("labLevel"));
+                Assert.Equal("40/100", app.Text("plabXp"));
+                Assert.Equal("10/20", app.Text("plabLove"));
+                Assert.Equal("朋友列表(5人)", app.Text("grpFriends"));
+                Assert.Equal(5, app.Rows("lvwFriends").Length);
+                string[] shops = app.Rows("lvwShops");
+                Assert.Equal(3, shops.Length);
+                Assert.StartsWith("1|粮油店|", shops[0]);
+                Assert.StartsWith("3|面包房[未开通]|", shops[2]);
+                Assert.Contains(app.Rows("lvwCustomers"), r => r.StartsWith("王大爷|0|1/2"));
+            }
+        }
+    }
+}
