@@ -152,9 +152,22 @@ namespace MimeTec.Shoper
         {
             try
             {
+                var jsonObject = new JavaScriptObject();
+                jsonObject.Add("cmd", "VisitFriend");
                 var jsonData = new JavaScriptObject();
                 jsonData.Add("friend_uid", friend.uid);
-                var responseObject = PostCommand("VisitFriend", jsonData);
+                jsonData.Add("secret", GameVars.secret);
+                jsonData.Add("uid", GameVars.uid);
+                jsonObject.Add("data", jsonData);
+                jsonObject.Add("version", GameVars.version);
+                String jsonString = JavaScriptConvert.SerializeObject(jsonObject);
+                jsonString = Program.WordToUTF8(jsonString);
+                String playUrl = "session_id="
+                       + GameVars.sessionkey
+                       + "&version=1.2&request_data="
+                       + jsonString;
+                String response = Program.httpHelper.GetHtmls(GameVars.bridgeUrl, playUrl, true);
+                var responseObject = JavaScriptConvert.DeserializeObject(response) as JavaScriptObject;
                 if (Convert.ToInt32(responseObject["code"]) != 0)
                 {
                     WriteLog("拜访好友失败：" + friend.name);
@@ -254,27 +267,6 @@ namespace MimeTec.Shoper
             string arg = "id=" + GameVars.sessionkey + "&message=" + param;
             string json = Program.httpHelper.GetHtmls(GameVars.bridgeUrl, arg, true);
             return JavaScriptConvert.DeserializeObject(json) as JavaScriptObject;
-        }
-
-        /// <summary>
-        /// Posts a game command in the request_data form and returns the parsed reply.
-        /// </summary>
-        private JavaScriptObject PostCommand(string cmd, JavaScriptObject jsonData)
-        {
-            var jsonObject = new JavaScriptObject();
-            jsonObject.Add("cmd", cmd);
-            jsonData.Add("secret", GameVars.secret);
-            jsonData.Add("uid", GameVars.uid);
-            jsonObject.Add("data", jsonData);
-            jsonObject.Add("version", GameVars.version);
-            String jsonString = JavaScriptConvert.SerializeObject(jsonObject);
-            jsonString = Program.WordToUTF8(jsonString);
-            String playUrl = "session_id="
-                   + GameVars.sessionkey
-                   + "&version=1.2&request_data="
-                   + jsonString;
-            String response = Program.httpHelper.GetHtmls(GameVars.bridgeUrl, playUrl, true);
-            return JavaScriptConvert.DeserializeObject(response) as JavaScriptObject;
         }
     }
 }

@@ -32,10 +32,11 @@ namespace MimeTec.Shoper
         private void StopScan()
         {
             ScanThread.Abort();
-            // Waits by polling the thread state instead of calling Join, so the UI thread keeps
-            // pumping messages. Scan code calls Invoke, which would block forever if the UI thread
-            // were blocked here.
-            while (ScanThread.ThreadState != ThreadState.Stopped)
+            // Waits by polling the thread instead of calling Join, so the UI thread keeps pumping
+            // messages. Scan code calls Invoke, which would block forever if the UI thread were
+            // blocked here. An aborted thread's state keeps AbortRequested beside Stopped under
+            // Mono, so IsAlive is what tells it has ended.
+            while (ScanThread.IsAlive)
             {
                 Thread.Sleep(50);
                 Application.DoEvents();

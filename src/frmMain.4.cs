@@ -215,9 +215,9 @@ namespace MimeTec.Shoper
                         QFriend frd = MyFriends.Find(new Predicate<QFriend>(new FindQFriendClass(id).Find));
                         if (frd != null)
                         {
-                            // For a known friend, "(" and the realName value are appended to the
-                            // stored name; level and isFriend are not touched.
-                            frd.name += "(" + obj["realName"];
+                            // For a known friend, the realName value in brackets is appended to
+                            // the stored name; level and isFriend are not touched.
+                            frd.name += "(" + obj["realName"] + ")";
                         }
                         else
                         {

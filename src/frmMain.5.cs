@@ -366,7 +366,7 @@ namespace MimeTec.Shoper
                             // the wait, so the window stays responsive and any Invoke the dying
                             // thread makes can still complete.
                             RefreshThread.Abort();
-                            while (RefreshThread.ThreadState != System.Threading.ThreadState.Stopped)
+                            while (RefreshThread.IsAlive)
                             {
                                 Application.DoEvents();
                                 System.Threading.Thread.Sleep(50);

@@ -119,46 +119,91 @@ namespace MimeTec.Shoper.Tests
             return Shoper.GetType("MimeTec.Shoper." + type).GetField(field).GetValue(null);
         }
 
-        Form Form
+        static Form Main
         {
             get { return (Form)Shoper.GetType("MimeTec.Shoper.Program").GetField("MainForm").GetValue(null); }
         }
 
+        Thread ui;
+
         public void Start(params string[] args)
         {
-            Thread ui = new Thread(delegate() { Shoper.EntryPoint.Invoke(null, new object[] { args }); });
+            ui = new Thread(delegate() { Shoper.EntryPoint.Invoke(null, new object[] { args }); });
             ui.SetApartmentState(ApartmentState.STA);
             ui.IsBackground = true;
             ui.Start();
-            Game.WaitFor(() => Form != null && Form.IsHandleCreated, "the main window");
+            Game.WaitFor(() => Main != null && Main.IsHandleCreated, "the main window");
+        }
+
+        /// <summary>
+        /// Whether Main has returned, the program's end.
+        /// </summary>
+        public bool Ended
+        {
+            get { return !ui.IsAlive; }
         }
 
         /// <summary>
         /// Runs f on the window's thread.
         /// </summary>
-        T OnUi<T>(Func<T> f)
+        static T OnUi<T>(Func<T> f)
         {
-            return (T)Form.Invoke(f);
+            return (T)Main.Invoke(f);
         }
 
-        object Field(string name)
+        /// <summary>
+        /// An open window of the program by its type name, null when none is open.
+        /// </summary>
+        static Form Find(string form)
         {
-            return Form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(Form);
+            return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == form);
         }
 
-        static object Property(object o, string name)
+        static object Field(string form, string name)
         {
-            return o.GetType().GetProperty(name).GetValue(o, null);
+            Form f = form == "frmMain" ? Main : Find(form);
+            return name == null ? f : f.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(f);
+        }
+
+        public bool IsOpen(string form)
+        {
+            return OnUi(() => Find(form) != null);
+        }
+
+        /// <summary>
+        /// A property of a window's field (of the window itself when field is null).
+        /// </summary>
+        public object Get(string form, string field, string property)
+        {
+            return OnUi(() => { object o = Field(form, field); return o.GetType().GetProperty(property).GetValue(o, null); });
+        }
+
+        public void Set(string form, string field, string property, object value)
+        {
+            OnUi(() => { object o = Field(form, field); o.GetType().GetProperty(property).SetValue(o, value, null); return 0; });
+        }
+
+        public void Close(string form)
+        {
+            OnUi(() => { Find(form).Close(); return 0; });
+        }
+
+        /// <summary>
+        /// The text of the message box the program shows, null while none is open.
+        /// </summary>
+        public string Alert()
+        {
+            return OnUi(() => Find("MessageBoxForm") == null ? null : (string)Field("MessageBoxForm", "msgbox_text"));
         }
 
         public string Text(string control)
         {
-            return OnUi(() => Property(Field(control), "Text") as string);
+            return (string)Get("frmMain", control, "Text");
         }
 
         public bool Enabled(string control)
         {
-            return OnUi(() => (bool)Property(Field(control), "Enabled"));
+            return (bool)Get("frmMain", control, "Enabled");
         }
 
         public string Log()
@@ -169,18 +214,27 @@ namespace MimeTec.Shoper.Tests
         /// <summary>
         /// A list view's rows, each as its cells joined by '|'.
         /// </summary>
-        public string[] Rows(string listView)
+        public string[] Rows(string listView, string form = "frmMain")
         {
-            return OnUi(() => ((ListView)Field(listView)).Items.Cast<ListViewItem>()
+            return OnUi(() => ((ListView)Field(form, listView)).Items.Cast<ListViewItem>()
                 .Select(i => string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text))).ToArray());
         }
 
         /// <summary>
-        /// Clicks a toolbar button as the mouse does.
+        /// Clicks a button, or a toolbar button as the mouse does (Mono's PerformClick does not
+        /// reach the toolbar's ItemClicked); a dialog it opens does not block the caller.
         /// </summary>
-        public void Click(string item)
+        public void Click(string item, string form = "frmMain")
         {
-            Form.BeginInvoke(new MethodInvoker(((ToolStripItem)Field(item)).PerformClick));
+            Main.BeginInvoke(new MethodInvoker(delegate
+            {
+                object o = Field(form, item);
+                ToolStripItem i = o as ToolStripItem;
+                if (i != null)
+                    typeof(ToolStrip).GetMethod("OnItemClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(i.Owner, new object[] { new ToolStripItemClickedEventArgs(i) });
+                else
+                    ((Button)o).PerformClick();
+            }));
         }
 
         /// <summary>
@@ -188,7 +242,15 @@ namespace MimeTec.Shoper.Tests
         /// </summary>
         public object Call(string method, params object[] args)
         {
-            return Form.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(Form, args);
+            return Main.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(Main, args);
+        }
+
+        /// <summary>
+        /// Call with one argument given as JSON, parsed as the program parses its replies.
+        /// </summary>
+        public void CallJson(string method, string json)
+        {
+            Call(method, FluorineFx.Json.JavaScriptConvert.DeserializeObject(json));
         }
     }
 }

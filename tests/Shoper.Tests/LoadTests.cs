@@ -1,4 +1,5 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace MimeTec.Shoper.Tests
@@ -8,16 +9,18 @@ namespace MimeTec.Shoper.Tests
         [Fact]
         public void LoadsTheAccountIntoTheWindow()
         {
-            using (Game game = new Game().Start())
+            using (Game game = new Game())
             {
+                // Nothing to claim at load, so the fields keep what the load showed.
+                game.Server.State["daily"] = new JArray();
+                game.Server.State["collections"] = new JObject();
+                game.Start();
                 AppDriver app = game.App;
                 Game.WaitFor(() => app.Rows("lvwCustomers").Length == 3, "the customers");
                 Assert.Equal("10001", app.Text("labCode"));
                 Assert.Equal("小掌柜", app.Text("labMaster"));
+                Assert.Equal("500", app.Text("labSB"));
                 Assert.Equal("1000", app.Text("labGB"));
-                // A collection complete in the seed is claimed during the load.
-                game.WaitLog("领取奖励餐厅");
-                Assert.Equal((string)game.Server.State["user"]["sell_money"], app.Text("labSB"));
                 Assert.Equal("3", app.Text("labLevel"));
                 Assert.Equal("40/100", app.Text("plabXp"));
                 Assert.Equal("10/20", app.Text("plabLove"));

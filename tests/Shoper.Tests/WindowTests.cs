@@ -1,0 +1,114 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace MimeTec.Shoper.Tests
+{
+    /// <summary>
+    /// The toolbar, the refresh loop, the log and the window's dialogs.
+    /// </summary>
+    public class WindowTests
+    {
+        [Fact]
+        public void ScanButtonStartsAndStopsTheFriendScan()
+        {
+            using (Game game = new Game().Start())
+            {
+                game.App.SetStatic("UserConfig", "ScanSecend", 1);
+                game.App.Click("toolScan");
+                game.WaitLog("第2轮扫描开始");
+                Assert.Contains("拜访好友：豆豆", game.App.Log());
+                game.App.Click("toolScan");
+                game.WaitLog("已经成功停止扫描！");
+                int rounds = game.App.Log().Split(new[] { "轮扫描开始" }, StringSplitOptions.None).Length;
+                System.Threading.Thread.Sleep(2500);
+                Assert.Equal(rounds, game.App.Log().Split(new[] { "轮扫描开始" }, StringSplitOptions.None).Length);
+            }
+        }
+
+        [Fact]
+        public void PartialScanVisitsOneSliceOfFriendsEachRound()
+        {
+            using (Game game = new Game().Start())
+            {
+                game.App.SetStatic("UserConfig", "ScanSecend", 1);
+                game.App.SetStatic("UserConfig", "ScanPart", true);
+                game.App.SetStatic("UserConfig", "ScanPartNum", 2);
+                game.App.Click("toolScan");
+                game.WaitLog("第4轮扫描结束");
+                game.App.Click("toolScan");
+                // Friends by level: 老周 7, 阿芳 6, 阿强 5, 小美 4, 豆豆 2; the third slice is the
+                // short last one and the fourth round starts over.
+                string[] visits = game.App.Log().Split('\n').Where(l => l.Contains("拜访好友：")).Select(l => l.Substring(l.IndexOf('：') + 1).Trim()).ToArray();
+                Assert.Equal(new[] { "老周", "阿芳", "阿强", "小美", "豆豆", "老周", "阿芳" }, visits.Take(7).ToArray());
+            }
+        }
+
+        [Fact]
+        public void RefreshButtonRunsACycleThatUpdatesTheAccountAndRepeats()
+        {
+            using (Game game = new Game().Start())
+            {
+                game.App.SetStatic("UserConfig", "RefreshShop", 2);
+                game.Server.State["user"]["money"] = 777;
+                game.Server.State["gifts"] = new JArray();
+                game.App.Click("toolRefresh");
+                game.WaitLog("[程序]完成抓取订单信息");
+                Game.WaitFor(() => game.App.Enabled("toolRefresh"), "the refresh button back on");
+                Assert.Equal("777", game.App.Text("labGB"));
+                Assert.Equal("开心镇 小掌柜的铺子", game.App.Text("toolStripStatusLabel3"));
+                Assert.False((bool)game.App.Get("frmMain", "pnlProgress", "Visible"));
+                Assert.Equal(3, game.App.Rows("lvwShops").Length);
+                Game.WaitFor(() => game.App.Log().Split(new[] { "[程序]完成抓取订单信息" }, StringSplitOptions.None).Length > 2, "a second cycle", 20);
+            }
+        }
+
+        [Fact]
+        public void LogLinesGoToTheWindowAndTheAccountsDailyFile()
+        {
+            using (Game game = new Game().Start())
+            {
+                game.WaitLog("干劲任务：3/3");
+                string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", "10001", "MimeTecManor_" + DateTime.Today.ToString("yyyyMMdd") + ".log");
+                Assert.Contains("干劲任务：3/3", File.ReadAllText(file, System.Text.Encoding.Unicode));
+            }
+        }
+
+        [Fact]
+        public void CollectionButtonShowsCollectedItemsByCollection()
+        {
+            using (Game game = new Game().Start())
+            {
+                game.App.Click("toolStripButton1");
+                Game.WaitFor(() => game.App.IsOpen("frmCollection"), "the collection dialog");
+                string[] rows = game.App.Rows("lvwCollection", "frmCollection");
+                Assert.Contains("粮油店开业|1", rows);
+                game.App.Set("frmCollection", null, "Visible", false);
+            }
+        }
+
+        [Fact]
+        public void SettingsDialogSavesWhatTheNextStartReads()
+        {
+            using (Game game = new Game().Start())
+            {
+                game.App.Click("toolStripButton2");
+                Game.WaitFor(() => game.App.IsOpen("frmSet"), "the settings dialog");
+                game.App.Set("frmSet", "numS_Minute", "Value", 2m);
+                game.App.Set("frmSet", "numS_Secend", "Value", 5m);
+                game.App.Set("frmSet", "chkScanPart", "Checked", true);
+                game.App.Click("btnSave", "frmSet");
+                Game.WaitFor(() => game.App.Alert() == "保存设置成功！", "the saved alert", 10);
+                game.App.Close("MessageBoxForm");
+                Game.WaitFor(() => !game.App.IsOpen("frmSet"), "the dialog to close after saving", 10);
+                XmlDocument doc = new XmlDocument();
+                doc.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UserConfig.xml"));
+                Assert.Equal("125", doc.DocumentElement.GetAttribute("ScanSecend"));
+                Assert.Equal("True", doc.DocumentElement.GetAttribute("ScanPart"));
+            }
+        }
+    }
+}
