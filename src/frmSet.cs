@@ -64,13 +64,14 @@ namespace MimeTec.Shoper
             key.modi = modiKey;
             key.key = 0;
             // Pressing only a modifier key leaves key.key at 0, so the box shows just the
-            // modifiers until a non-modifier key arrives.
+            // modifiers until a non-modifier key arrives. KeyCode is the key without its
+            // modifiers (Mono's KeyValue keeps them).
             bool isOk = e.KeyCode == Keys.ControlKey ||
                         e.KeyCode == Keys.Alt ||
                         e.KeyCode == Keys.ShiftKey ||
                         e.KeyCode == Keys.LWin || e.KeyCode == Keys.RWin;
 
-            if (!isOk) key.key = e.KeyValue;
+            if (!isOk) key.key = (int)e.KeyCode;
 
             txtKey.Text = key.ToString();
         }

@@ -116,7 +116,8 @@ namespace MimeTec.Shoper.Tests
 
         public object GetStatic(string type, string field)
         {
-            return Shoper.GetType("MimeTec.Shoper." + type).GetField(field).GetValue(null);
+            object value = Shoper.GetType("MimeTec.Shoper." + type).GetField(field).GetValue(null);
+            return value is ValueType || value is string ? value : value.ToString();
         }
 
         static Form Main
@@ -243,6 +244,40 @@ namespace MimeTec.Shoper.Tests
         public object Call(string method, params object[] args)
         {
             return Main.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(Main, args);
+        }
+
+        /// <summary>
+        /// Calls one of frmMain's methods on the window's thread, as the window's events do.
+        /// </summary>
+        public object CallOnUi(string method, params object[] args)
+        {
+            return OnUi(() => Call(method, args));
+        }
+
+        /// <summary>
+        /// A key pressed in one of the settings dialog's boxes.
+        /// </summary>
+        public void PressKey(string box, Keys keys)
+        {
+            OnUi(() =>
+            {
+                Form f = Find("frmSet");
+                f.GetType().GetMethod(box + "_KeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f, new object[] { Field("frmSet", box), new KeyEventArgs(keys) });
+                return 0;
+            });
+        }
+
+        /// <summary>
+        /// The registered hotkey's WM_HOTKEY message reaching the window.
+        /// </summary>
+        public void HotKey()
+        {
+            OnUi(() =>
+            {
+                object[] m = { Message.Create(Main.Handle, 0x0312, (IntPtr)99885, IntPtr.Zero) };
+                typeof(Form).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Main, m);
+                return 0;
+            });
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Xml;
+using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -91,24 +91,116 @@ namespace MimeTec.Shoper.Tests
         }
 
         [Fact]
-        public void SettingsDialogSavesWhatTheNextStartReads()
+        public void SettingsDialogSavesACapturedHotKeyAndTimesThatTheNextStartReads()
         {
+            using (new SettingsFile())
+            {
+                using (Game game = new Game().Start())
+                {
+                    game.App.Click("toolStripButton2");
+                    Game.WaitFor(() => game.App.IsOpen("frmSet"), "the settings dialog");
+                    game.App.PressKey("txtKey", Keys.Control | Keys.Shift | Keys.A);
+                    Assert.Equal("Ctrl + Shift + A", game.App.Get("frmSet", "txtKey", "Text"));
+                    game.App.Set("frmSet", "numS_Minute", "Value", 2m);
+                    game.App.Set("frmSet", "numS_Secend", "Value", 5m);
+                    game.App.Set("frmSet", "chkScanPart", "Checked", true);
+                    game.App.Click("btnSave", "frmSet");
+                    Game.WaitFor(() => game.App.Alert() == "保存设置成功！", "the saved alert", 10);
+                    game.App.Close("MessageBoxForm");
+                    Game.WaitFor(() => !game.App.IsOpen("frmSet"), "the dialog to close after saving", 10);
+                }
+                using (Game next = new Game())
+                {
+                    Assert.Equal(125, next.App.GetStatic("UserConfig", "ScanSecend"));
+                    Assert.Equal("Ctrl + Shift + A", next.App.GetStatic("UserConfig", "HotKey").ToString());
+                }
+            }
+        }
+
+        [Fact]
+        public void SettingsDialogRefusesZeroTimesAndItsCloseButtonSavesNothing()
+        {
+            using (SettingsFile file = new SettingsFile())
             using (Game game = new Game().Start())
             {
                 game.App.Click("toolStripButton2");
                 Game.WaitFor(() => game.App.IsOpen("frmSet"), "the settings dialog");
-                game.App.Set("frmSet", "numS_Minute", "Value", 2m);
-                game.App.Set("frmSet", "numS_Secend", "Value", 5m);
-                game.App.Set("frmSet", "chkScanPart", "Checked", true);
+                foreach (string spin in new[] { "numS_Hour", "numS_Minute", "numS_Secend" })
+                    game.App.Set("frmSet", spin, "Value", 0m);
                 game.App.Click("btnSave", "frmSet");
-                Game.WaitFor(() => game.App.Alert() == "保存设置成功！", "the saved alert", 10);
+                Game.WaitFor(() => game.App.Alert() == "扫描时间不能为0!", "the scan time alert", 10);
                 game.App.Close("MessageBoxForm");
-                Game.WaitFor(() => !game.App.IsOpen("frmSet"), "the dialog to close after saving", 10);
-                XmlDocument doc = new XmlDocument();
-                doc.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UserConfig.xml"));
-                Assert.Equal("125", doc.DocumentElement.GetAttribute("ScanSecend"));
-                Assert.Equal("True", doc.DocumentElement.GetAttribute("ScanPart"));
+                game.App.Set("frmSet", "numS_Secend", "Value", 9m);
+                foreach (string spin in new[] { "numR_Hour", "numR_Minute", "numR_Secend" })
+                    game.App.Set("frmSet", spin, "Value", 0m);
+                game.App.Click("btnSave", "frmSet");
+                Game.WaitFor(() => game.App.Alert() == "刷新时间不能为0!", "the refresh time alert", 10);
+                game.App.Close("MessageBoxForm");
+                Assert.True(game.App.IsOpen("frmSet"));
+                game.App.Click("button2", "frmSet");
+                Game.WaitFor(() => !game.App.IsOpen("frmSet"), "the dialog to close", 10);
+                Assert.Equal(file.Saved, file.Now);
             }
+        }
+
+        [Fact]
+        public void ExitButtonSavesTheSettingsAndEndsTheProgram()
+        {
+            using (SettingsFile file = new SettingsFile())
+            using (Game game = new Game().Start())
+            {
+                game.App.SetStatic("UserConfig", "ScanWait", 7);
+                game.App.Click("toolStripButton4");
+                Game.WaitFor(() => game.App.Ended, "Main to return");
+                Assert.Contains("ScanWait=\"7\"", file.Now);
+            }
+        }
+
+        [Fact]
+        public void HotKeyHidesAndShowsTheWindowAndTheTrayIconRestoresIt()
+        {
+            // Mono keeps a window Normal on Xvfb when it is asked to minimise, so the minimise
+            // that hides to the tray cannot be shown here; the hotkey hides the window instead.
+            using (Game game = new Game().Start())
+            {
+                AppDriver app = game.App;
+                app.HotKey();
+                Assert.False((bool)app.Get("frmMain", null, "Visible"));
+                Assert.False((bool)app.Get("frmMain", "nIcon", "Visible"));
+                app.HotKey();
+                Assert.True((bool)app.Get("frmMain", null, "Visible"));
+                Assert.True((bool)app.Get("frmMain", "nIcon", "Visible"));
+                app.Set("frmMain", null, "Visible", false);
+                app.CallOnUi("nIcon_MouseDoubleClick", null, null);
+                Assert.True((bool)app.Get("frmMain", null, "Visible"));
+                Assert.Equal(FormWindowState.Normal, app.Get("frmMain", null, "WindowState"));
+                app.Set("frmMain", null, "Text", "商家园 托盘");
+                Assert.Equal("商家园 托盘", app.Get("frmMain", "nIcon", "Text"));
+            }
+        }
+    }
+
+    /// <summary>
+    /// Keeps the tests' settings file as it was before the test.
+    /// </summary>
+    sealed class SettingsFile : IDisposable
+    {
+        readonly string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "UserConfig.xml");
+        public readonly string Saved;
+
+        public SettingsFile()
+        {
+            Saved = File.ReadAllText(path);
+        }
+
+        public string Now
+        {
+            get { return File.ReadAllText(path); }
+        }
+
+        public void Dispose()
+        {
+            File.WriteAllText(path, Saved);
         }
     }
 }
