@@ -1,0 +1,165 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace MimeTec.Shoper.Tests
+{
+    /// <summary>
+    /// Orders, building and opening shops, unlocking goods, delivery upgrades, counter refills.
+    /// </summary>
+    public class ShopTests
+    {
+        static long Now
+        {
+            get { return DateTimeOffset.Now.ToUnixTimeSeconds(); }
+        }
+
+        static JObject Shop(Game game, int position)
+        {
+            return (JObject)game.Server.State["shops"][position];
+        }
+
+        [Fact]
+        public void OpenShopsPlaceOrdersAndCollectThem()
+        {
+            using (Game game = new Game())
+            {
+                game.App.SetStatic("UserConfig", "Orders", true);
+                game.Start();
+                game.WaitLog("[订单]粮油店 订单，");
+                game.WaitLog("[订单]水果店 订单，");
+                // Collected: the delivered packs are logged and the new quantities kept.
+                game.WaitLog("粮油店 ");
+                Game.WaitFor(() => Shop(game, 0)["order"] == null && Shop(game, 1)["order"] == null, "both orders collected");
+                Game.WaitFor(() => game.App.Log().Contains("\t水果店 ") && game.App.Log().Contains("\t粮油店 "), "both collections logged");
+                Assert.True((int)Shop(game, 0)["goods"]["101"] > 0);
+            }
+        }
+
+        [Fact]
+        public void AShopWithNothingToOrderWaits()
+        {
+            using (Game game = new Game())
+            {
+                // 水果店 at level 0 takes 3 packs of a good: 30 apples fill it.
+                Shop(game, 1)["goods"] = new JObject { ["201"] = 30 };
+                game.App.SetStatic("UserConfig", "Orders", true);
+                game.Start();
+                game.WaitLog("[订单]水果店 无合适订单");
+                Assert.Null(Shop(game, 1)["order"]);
+            }
+        }
+
+        [Fact]
+        public void AnOrderRunningAtLoadIsCollectedAtItsTime()
+        {
+            using (Game game = new Game())
+            {
+                Shop(game, 0)["order"] = new JObject { ["goods"] = new JObject { ["101"] = 2 }, ["due"] = Now + 3 };
+                game.Start();
+                game.WaitLog("\t粮油店 2", 20);
+                Assert.Equal(20, (int)Shop(game, 0)["goods"]["101"]);
+                Assert.Null(Shop(game, 0)["order"]);
+            }
+        }
+
+        [Fact]
+        public void AFreeSlotGetsANewShopThatOpensAfterItsBuildTime()
+        {
+            using (Game game = new Game())
+            {
+                game.App.SetStatic("UserConfig", "BuildNewShop", true);
+                game.Start();
+                game.WaitLog("茶饮店 (20秒后可营业)");
+                Game.WaitFor(() => game.App.Rows("lvwShops").Contains("4|茶饮店[未开通]|未知|0|正常"), "the closed row");
+                game.WaitLog("茶饮店 已开业!", 40);
+                Game.WaitFor(() => game.App.Rows("lvwShops").Any(r => r.StartsWith("4|茶饮店|")), "the open row");
+                Assert.True((bool)Shop(game, 3)["open"]);
+            }
+        }
+
+        [Fact]
+        public void AResizedShopOpensOneLevelHigherWhenItsTimeIsUp()
+        {
+            using (Game game = new Game())
+            {
+                Shop(game, 2)["resizeStart"] = Now - 27;
+                game.Start();
+                game.WaitLog("面包房 建造完成!", 20);
+                Game.WaitFor(() => game.App.Rows("lvwShops").Any(r => r.StartsWith("3|面包房|")), "the open row");
+                Assert.Equal(1, (int)Shop(game, 2)["lv"]);
+            }
+        }
+
+        [Fact]
+        public void ANewCustomersRecipeGoodsAreUnlockedInItsShop()
+        {
+            using (Game game = new Game().Start())
+            {
+                game.App.SetStatic("UserConfig", "ScanSecend", 3600);
+                game.App.Click("toolScan");
+                // 王小弟, met at 阿强's, starts with 食用油 from the 粮油店.
+                game.WaitLog("粮油店 已解锁：食用油");
+                Assert.NotNull(Shop(game, 0)["goods"]["103"]);
+            }
+        }
+
+        [Fact]
+        public void DeliveryUpgradesSpendTheCountsOnTheLowestShopUntilTheyRunOut()
+        {
+            using (Game game = new Game())
+            {
+                game.App.SetStatic("UserConfig", "DeliveryUpgrade", true);
+                game.Start();
+                game.WaitLog("[电梯]粮油店 配送员升级至2级");
+                game.WaitLog("[电梯]水果店 配送员升级至2级");
+                System.Threading.Thread.Sleep(1000);
+                Assert.Equal(2, game.App.Log().Split('\n').Count(l => l.Contains("[电梯]")));
+                Assert.Equal(new[] { 1, 1, 0 }, game.Server.State["shops"].Select(s => (int)s["deliveryUpgrade"]).ToArray());
+            }
+        }
+
+        [Fact]
+        public void DeliveryUpgradesGoByLevelNotByTheShopsPlaceAndStopAtTheTop()
+        {
+            using (Game game = new Game())
+            {
+                // Six shops, the lowest one last.
+                JArray shops = (JArray)game.Server.State["shops"];
+                shops.Add(new JObject { ["type"] = 4, ["lv"] = 0, ["open"] = true, ["rush"] = 0, ["deliveryUpgrade"] = 1, ["goods"] = new JObject { ["401"] = 0 } });
+                shops.Add(new JObject { ["type"] = 5, ["lv"] = 0, ["open"] = true, ["rush"] = 0, ["deliveryUpgrade"] = 1, ["goods"] = new JObject { ["501"] = 0 } });
+                shops.Add(new JObject { ["type"] = 2, ["lv"] = 0, ["open"] = true, ["rush"] = 0, ["deliveryUpgrade"] = 0, ["goods"] = new JObject { ["201"] = 0 } });
+                for (int i = 0; i < 3; i++)
+                    shops[i]["deliveryUpgrade"] = 1;
+                shops[2]["open"] = true;
+                ((JObject)shops[2]).Remove("resizeStart");
+                game.Start();
+                game.App.CallJson("CheckDelivery", "{\"101\":2,\"201\":1}");
+                Assert.Equal(1, (int)shops[5]["deliveryUpgrade"]);
+                // Every shop at the top level: nothing to look up, nothing to do.
+                foreach (JToken shop in shops)
+                    shop["deliveryUpgrade"] = 5;
+                game.App.SetStatic("UserConfig", "RefreshShop", 1);
+                game.App.Click("toolRefresh");
+                game.WaitLog("[程序]完成抓取订单信息");
+                game.App.CallJson("CheckDelivery", "{\"101\":99,\"102\":99,\"103\":99,\"201\":99,\"202\":99,\"301\":99,\"302\":99}");
+                Assert.Equal(1, game.App.Log().Split('\n').Count(l => l.Contains("[电梯]")));
+            }
+        }
+
+        [Fact]
+        public void OpenShopsCountersAreRefilledToTheirLevelsLimit()
+        {
+            using (Game game = new Game())
+            {
+                game.App.SetStatic("UserConfig", "RushBuy", true);
+                game.Start();
+                game.WaitLog("[柜台]粮油店 补充柜台 4/4");
+                game.WaitLog("[柜台]水果店 补充柜台 3/3");
+                Assert.Equal(4, (int)Shop(game, 0)["rush"]);
+                Assert.Equal(0, (int)Shop(game, 2)["rush"]);
+            }
+        }
+    }
+}
