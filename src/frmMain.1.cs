@@ -41,6 +41,9 @@ namespace MimeTec.Shoper
         {
             MyCustomers = new List<Customer>();
             LoadShop();
+            // LoadShop has closed the window when the server refused the session.
+            if (IsDisposed)
+                return;
             Invoke(new MethodInvoker(EnableMenu));
             RefreshThread = new Thread(new ThreadStart(StartRefresh));
             RefreshThread.IsBackground = true;

@@ -38,11 +38,13 @@ namespace MimeTec.Shoper
                 JavaScriptObject sa = InitGame(1);
 
                 // A non-zero "err" means the server rejected the request, so the program reports
-                // bad data and shuts down instead of parsing a partial response.
+                // bad data and shuts down instead of parsing a partial response. Exit runs on the
+                // window's thread, whose message loop it has to end (under Mono it ends only the
+                // calling thread's).
                 if (Convert.ToInt32(sa["err"]) != 0)
                 {
                     Program.Err(Constant.WrongData);
-                    System.Windows.Forms.Application.Exit();                    
+                    Invoke(new MethodInvoker(System.Windows.Forms.Application.Exit));
                     return;
                 }
                 JavaScriptObject data = sa["data"] as JavaScriptObject;

@@ -33,5 +33,18 @@ namespace MimeTec.Shoper.Tests
                 Assert.Contains(app.Rows("lvwCustomers"), r => r.StartsWith("王大爷|0|1/2"));
             }
         }
+
+        [Fact]
+        public void AWrongSessionIsReportedAndEndsTheProgram()
+        {
+            using (Game game = new Game())
+            {
+                game.App.Start(Game.Uid, "stale-session");
+                Game.WaitFor(() => game.App.Alert() == Constant.WrongData, "the wrong data message");
+                Assert.False(game.App.Enabled("tool"));
+                game.App.Close("MessageBoxForm");
+                Game.WaitFor(() => game.App.Ended, "Main to return");
+            }
+        }
     }
 }
