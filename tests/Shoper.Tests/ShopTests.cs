@@ -56,11 +56,15 @@ namespace MimeTec.Shoper.Tests
         {
             using (Game game = new Game())
             {
-                Shop(game, 0)["order"] = new JObject { ["goods"] = new JObject { ["101"] = 2 }, ["due"] = Now + 3 };
+                Shop(game, 0)["order"] = new JObject { ["goods"] = new JObject { ["101"] = 2 }, ["due"] = Now + 6 };
                 game.Start();
+                Assert.Contains("1|粮油店|未知|1|缺货", game.App.Rows("lvwShops"));
                 game.WaitLog("\t粮油店 2", 20);
                 Assert.Equal(20, (int)Shop(game, 0)["goods"]["101"]);
                 Assert.Null(Shop(game, 0)["order"]);
+                // The reply's account figures and the shop's new stock state are shown.
+                Game.WaitFor(() => game.App.Rows("lvwShops").Contains("1|粮油店|未知|1|正常"), "the restocked row");
+                Assert.Equal((string)game.Server.State["user"]["money"], game.App.Text("labGB"));
             }
         }
 
