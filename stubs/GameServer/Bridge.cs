@@ -69,7 +69,7 @@ namespace MimeTec.Shoper.Stubs
             JObject user = Pick(User, "name", "rank", "money", "sell_money", "level", "exp", "max_exp", "sympathy_point", "sympathy_max_point");
             user["collections"] = state["collections"].DeepClone();
             user["customers"] = state["customers"].DeepClone();
-            user["giftCount"] = ((JArray)state["gifts"]).Count;
+            user["giftCount"] = state["gifts"].DeepClone();
             user["daily"] = state["daily"].DeepClone();
             user["havestShops"] = havestShops;
             user["shops"] = shops;
@@ -82,15 +82,14 @@ namespace MimeTec.Shoper.Stubs
             }
             JObject report = Pick((JObject)state["report"], "date", "num_customers", "total_income");
             report.AddFirst(new JProperty("event", "report"));
+            // 待发的事件只随下一次 init 发出一次
+            JArray events = (JArray)state["events"];
+            state["events"] = new JArray();
+            events.AddFirst(report);
             return new JObject
             {
                 ["err"] = 0,
-                ["events"] = new JArray
-                {
-                    report,
-                    new JObject { ["event"] = "myshop_adjust_price" },
-                    new JObject { ["event"] = "upgrade_dish_safety", ["text"] = "食品安全检查通过，菜品安全等级提升！" }
-                },
+                ["events"] = events,
                 ["data"] = new JObject
                 {
                     ["secret"] = state["secret"].DeepClone(),
@@ -155,7 +154,7 @@ namespace MimeTec.Shoper.Stubs
         }
 
         /// <summary>
-        /// Claims the first pending gift of the type: 1 sell_money, 2 sympathy_point, 3 money, 4 exp, 5 points, 6 nothing.
+        /// Claims the first pending gift of the type.
         /// </summary>
         private JObject FreeGift(int? type)
         {
@@ -166,16 +165,7 @@ namespace MimeTec.Shoper.Stubs
                 return Error("errNO", 1);
             }
             gift.Remove();
-            int quantity = (int)gift["quantity"];
-            JArray events = new JArray();
-            switch (type)
-            {
-                case 1: Add(User, "sell_money", quantity); break;
-                case 2: Add(User, "sympathy_point", quantity); break;
-                case 3: Add(User, "money", quantity); break;
-                case 4: events = GainExp(quantity); break;
-                case 5: Add(User, "points", quantity); break;
-            }
+            JArray events = Credit(type, (int)gift["quantity"]);
             JObject reply = Error("errNO", 0);
             if (events.Count > 0)
             {
@@ -197,7 +187,7 @@ namespace MimeTec.Shoper.Stubs
             {
                 Add(counts, item.ToString(), -1);
             }
-            Add(User, "sell_money", collection.RewardQuantity);
+            Credit(collection.RewardType, collection.RewardQuantity);
             return new JObject
             {
                 ["rslt"] = 0,

@@ -90,7 +90,8 @@ namespace MimeTec.Shoper.Stubs
         }
 
         /// <summary>
-        /// 招待顾客：满意度 +1，达到 maxSat1×2^family_level 时升一星；消耗 1 点爱心，得 5 点经验
+        /// 招待顾客：满意度 +1，达到 maxSat1×2^family_level 时升一星，全家都到了这一星级时家族升级
+        /// （家族等级最高 2，全家满意度清零）；消耗 1 点爱心，得 5 点经验
         /// </summary>
         private JObject AchieveCustomer(int? id)
         {
@@ -109,6 +110,16 @@ namespace MimeTec.Shoper.Stubs
                 && (int)customer["sat"] == maxSat1 << (int)customer["family_level"])
             {
                 Add(customer, "level", 1);
+                int level = (int)customer["level"];
+                JObject[] family = rules.Family[id.Value].Select(m => (JObject)state["customers"].FirstOrDefault(c => (int)c["id"] == m)).ToArray();
+                if (family.All(m => m != null && (int)m["level"] == level))
+                {
+                    foreach (JObject m in family)
+                    {
+                        m["family_level"] = Math.Min(level, 2);
+                        m["sat"] = 0;
+                    }
+                }
             }
             Add(User, "sympathy_point", -1);
             JArray events = GainExp(5);

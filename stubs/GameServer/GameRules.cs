@@ -28,6 +28,7 @@ namespace MimeTec.Shoper.Stubs
     internal class CollectionRule
     {
         public int Id;
+        public int RewardType;
         public int RewardQuantity;
         public List<int> Items = new List<int>();
     }
@@ -41,6 +42,8 @@ namespace MimeTec.Shoper.Stubs
         public readonly Dictionary<int, ShopRule> Shops = new Dictionary<int, ShopRule>();
         /// <summary>顾客 id → maxSat1</summary>
         public readonly Dictionary<int, int> CustomerMaxSat = new Dictionary<int, int>();
+        /// <summary>顾客 id → 全家的顾客 id</summary>
+        public readonly Dictionary<int, int[]> Family = new Dictionary<int, int[]>();
         public readonly Dictionary<int, CollectionRule> Collections = new Dictionary<int, CollectionRule>();
         public readonly HashSet<int> Missions = new HashSet<int>();
         /// <summary>第 L 项：配送员从 L 升到 L+1 的花费 [[goodId, qty], ...]</summary>
@@ -71,13 +74,18 @@ namespace MimeTec.Shoper.Stubs
                 };
                 Shops[s.Type] = s;
             }
-            foreach (XElement e in Load(dir, "Customers.xml").Elements("CustomerFamily").Elements("Customer"))
+            foreach (XElement f in Load(dir, "Customers.xml").Elements("CustomerFamily"))
             {
-                CustomerMaxSat[Int(e, "id")] = Int(e, "maxSat1");
+                int[] members = f.Elements("Customer").Select(e => Int(e, "id")).ToArray();
+                foreach (XElement e in f.Elements("Customer"))
+                {
+                    CustomerMaxSat[Int(e, "id")] = Int(e, "maxSat1");
+                    Family[Int(e, "id")] = members;
+                }
             }
             foreach (XElement e in Load(dir, "Collections.xml").Elements("Collection"))
             {
-                CollectionRule c = new CollectionRule { Id = Int(e, "id"), RewardQuantity = Int(e, "reward_quantity") };
+                CollectionRule c = new CollectionRule { Id = Int(e, "id"), RewardType = Int(e, "reward_type"), RewardQuantity = Int(e, "reward_quantity") };
                 c.Items.AddRange(e.Elements("Item").Select(i => Int(i, "id")));
                 Collections[c.Id] = c;
             }

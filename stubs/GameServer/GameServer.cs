@@ -367,6 +367,23 @@ namespace MimeTec.Shoper.Stubs
         }
 
         /// <summary>
+        /// Credits a Parts.xml item: 1 sell_money, 2 sympathy_point, 3 money, 4 exp, 5 points, 6
+        /// nothing; returns the level events.
+        /// </summary>
+        private JArray Credit(int? type, int quantity)
+        {
+            switch (type)
+            {
+                case 1: Add(User, "sell_money", quantity); break;
+                case 2: Add(User, "sympathy_point", quantity); break;
+                case 3: Add(User, "money", quantity); break;
+                case 4: return GainExp(quantity);
+                case 5: Add(User, "points", quantity); break;
+            }
+            return new JArray();
+        }
+
+        /// <summary>
         /// Advances the daily mission with that title by one, up to its level.
         /// </summary>
         private void AdvanceDaily(string title)

@@ -47,6 +47,9 @@ namespace MimeTec.Shoper.Tests
                 game.WaitLog("遇到新朋友：王小弟");
                 game.WaitLog("遇到新朋友所在家庭：王家。");
                 Game.WaitFor(() => game.App.Rows("lvwCustomers").Contains("王小弟|0|0/2"), "王小弟's row");
+                // 王小弟, met at 阿强's, starts with 食用油 from the 粮油店.
+                game.WaitLog("粮油店 已解锁：食用油");
+                Assert.NotNull(game.Server.State["shops"][0]["goods"]["103"]);
             }
         }
 
@@ -96,27 +99,36 @@ namespace MimeTec.Shoper.Tests
             {
                 game.Server.State["collections"] = JObject.Parse("{'11':1,'12':1,'14':1,'15':1}");
                 game.Server.State["shops"][2]["resizeStart"] = DateTimeOffset.Now.ToUnixTimeSeconds() - 27;
+                // Nothing else changes the money: no gift or mission to claim, and 面包房, full,
+                // orders nothing once open.
+                game.Server.State["shops"][2]["goods"]["301"] = 40;
+                game.Server.State["gifts"] = new JArray();
+                game.Server.State["daily"] = new JArray();
                 game.Start();
                 game.WaitLog("餐厅[面包房]开启！可以在「开新餐厅」中领取奖励 面包房开业。", 20);
                 game.WaitLog("领取奖励餐厅[开店纪念]成功！获得 金币 200，请查看背包。");
                 Assert.True(game.Server.State["collections"].Values().All(v => (int)v == 0));
-                Game.WaitFor(() => game.App.Text("labSB") == (string)game.Server.State["user"]["sell_money"], "the account fields");
+                Game.WaitFor(() => game.App.Text("labGB") == "1200", "the money with the reward");
             }
         }
 
         [Fact]
-        public void GiftsTheRefreshListsAreClaimedAndCredited()
+        public void GiftsAreClaimedAtLoadAndWhenTheRefreshListsThem()
         {
             using (Game game = new Game())
             {
                 game.Server.State["collections"] = new JObject();
                 game.Server.State["daily"] = new JArray();
                 game.Start();
-                game.App.Click("toolRefresh");
                 game.WaitLog("[赠送]干了票体积四级的三文鱼，获得福寿币100");
                 game.WaitLog("[赠送]找酸菜鱼鱼汤泡馍摸到了金币，获得游戏币50");
                 Assert.Equal("600", game.App.Text("labSB"));
                 Assert.Equal("1050", game.App.Text("labGB"));
+                // One given later is claimed by the next refresh.
+                lock (game.Server.State)
+                    ((JArray)game.Server.State["gifts"]).Add(new JObject { ["type"] = 2, ["quantity"] = 5 });
+                game.App.Click("toolRefresh");
+                game.WaitLog("[赠送]终于通过了阿木的考验，获得首页推荐机会，获得黑珍珠5");
                 Assert.Empty(game.Server.State["gifts"]);
             }
         }
@@ -124,11 +136,16 @@ namespace MimeTec.Shoper.Tests
         [Fact]
         public void CompleteDailyMissionsAreClaimed()
         {
-            using (Game game = new Game().Start())
+            using (Game game = new Game())
             {
+                // Those not to claim (short of their level, or claimed) come first, so a claim of
+                // either would be logged before the last one's.
+                game.Server.State["daily"] = JArray.Parse("[{title:'动力任务',cur_level:1,level:3,status:0,duty_id:2},{title:'魔力任务',cur_level:3,level:3,status:1,duty_id:3},{title:'干劲任务',cur_level:3,level:3,status:0,duty_id:1}]");
+                game.Start();
                 game.WaitLog("干劲任务：3/3 已经完成任务3");
-                Assert.Equal(new[] { 1, 0, 0 }, game.Server.State["daily"].Select(d => (int)d["status"]).ToArray());
-                Assert.DoesNotContain("动力任务：", game.App.Log());
+                string log = game.App.Log();
+                Assert.DoesNotContain("动力任务：", log);
+                Assert.DoesNotContain("魔力任务：", log);
             }
         }
 

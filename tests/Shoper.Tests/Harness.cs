@@ -39,6 +39,7 @@ namespace MimeTec.Shoper.Tests
 
         public readonly GameServer Server;
         public readonly AppDriver App;
+        readonly AppDomain domain;
         readonly int port;
 
         public Game()
@@ -52,7 +53,7 @@ namespace MimeTec.Shoper.Tests
             AppDomainSetup setup = new AppDomainSetup();
             setup.ApplicationBase = Bin;
             setup.ConfigurationFile = Path.Combine(Bin, "Shoper.exe.config");
-            AppDomain domain = AppDomain.CreateDomain("Shoper" + port, null, setup);
+            domain = AppDomain.CreateDomain("Shoper" + port, null, setup);
             App = (AppDriver)domain.CreateInstanceAndUnwrap(typeof(AppDriver).Assembly.FullName, typeof(AppDriver).FullName);
             string url = "http://127.0.0.1:" + port + "/";
             App.SetStatic("GameVars", "bridgeUrl", url + "bridge");
@@ -91,8 +92,14 @@ namespace MimeTec.Shoper.Tests
             WaitFor(() => App.Log().Contains(text), "log: " + text + "\n--- log ---\n" + App.Log(), seconds);
         }
 
+        /// <summary>
+        /// Ends the program, its windows and every thread it started (unloading its domain), and
+        /// then the server.
+        /// </summary>
         public void Dispose()
         {
+            App.End();
+            AppDomain.Unload(domain);
             Server.Stop();
         }
     }
@@ -134,6 +141,22 @@ namespace MimeTec.Shoper.Tests
             ui.IsBackground = true;
             ui.Start();
             Game.WaitFor(() => Main != null && Main.IsHandleCreated, "the main window");
+        }
+
+        /// <summary>
+        /// Closes the program's windows without the exit button's steps: disposed on the window's
+        /// thread, and the display told at once.
+        /// </summary>
+        public void End()
+        {
+            if (ui != null && ui.IsAlive && Main.IsHandleCreated)
+                OnUi(() =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                        f.Dispose();
+                    Application.DoEvents();
+                    return 0;
+                });
         }
 
         /// <summary>

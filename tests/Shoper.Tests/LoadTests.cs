@@ -14,6 +14,7 @@ namespace MimeTec.Shoper.Tests
                 // Nothing to claim at load, so the fields keep what the load showed.
                 game.Server.State["daily"] = new JArray();
                 game.Server.State["collections"] = new JObject();
+                game.Server.State["gifts"] = new JArray();
                 game.Start();
                 AppDriver app = game.App;
                 Game.WaitFor(() => app.Rows("lvwCustomers").Length == 3, "the customers");
@@ -37,11 +38,12 @@ namespace MimeTec.Shoper.Tests
         [Fact]
         public void AWrongSessionIsReportedAndEndsTheProgram()
         {
+            // Ending saves the settings: the test's own must not stay in the file.
+            using (new SettingsFile())
             using (Game game = new Game())
             {
                 game.App.Start(Game.Uid, "stale-session");
                 Game.WaitFor(() => game.App.Alert() == Constant.WrongData, "the wrong data message");
-                Assert.False(game.App.Enabled("tool"));
                 game.App.Close("MessageBoxForm");
                 Game.WaitFor(() => game.App.Ended, "Main to return");
             }

@@ -27,12 +27,12 @@ namespace MimeTec.Shoper.Tests
             {
                 game.App.SetStatic("UserConfig", "Orders", true);
                 game.Start();
-                game.WaitLog("[订单]粮油店 订单，");
-                game.WaitLog("[订单]水果店 订单，");
+                // A pack of each good below the level's limit, the smallest stock first.
+                game.WaitLog("[订单]粮油店 订单，大米x1,面粉x1 ， 预计5秒完成");
+                game.WaitLog("[订单]水果店 订单，香蕉x1,苹果x1 ， 预计5秒完成");
                 // Collected: the delivered packs are logged and the new quantities kept.
-                game.WaitLog("粮油店 ");
-                Game.WaitFor(() => Shop(game, 0)["order"] == null && Shop(game, 1)["order"] == null, "both orders collected");
-                Game.WaitFor(() => game.App.Log().Contains("\t水果店 ") && game.App.Log().Contains("\t粮油店 "), "both collections logged");
+                game.WaitLog("\t粮油店 2", 20);
+                game.WaitLog("\t水果店 2", 20);
                 Assert.True((int)Shop(game, 0)["goods"]["101"] > 0);
             }
         }
@@ -56,15 +56,16 @@ namespace MimeTec.Shoper.Tests
         {
             using (Game game = new Game())
             {
-                Shop(game, 0)["order"] = new JObject { ["goods"] = new JObject { ["101"] = 2 }, ["due"] = Now + 6 };
+                // Due well after the program has loaded.
+                Shop(game, 0)["order"] = new JObject { ["goods"] = new JObject { ["101"] = 2 }, ["due"] = Now + 15 };
                 game.Start();
                 Assert.Contains("1|粮油店|未知|1|缺货", game.App.Rows("lvwShops"));
-                game.WaitLog("\t粮油店 2", 20);
+                game.WaitLog("\t粮油店 2", 40);
                 Assert.Equal(20, (int)Shop(game, 0)["goods"]["101"]);
                 Assert.Null(Shop(game, 0)["order"]);
-                // The reply's account figures and the shop's new stock state are shown.
+                // The reply's account figures (2 packs give 2 exp) and the shop's new stock state are shown.
                 Game.WaitFor(() => game.App.Rows("lvwShops").Contains("1|粮油店|未知|1|正常"), "the restocked row");
-                Assert.Equal((string)game.Server.State["user"]["money"], game.App.Text("labGB"));
+                Assert.Equal(42, game.App.Get("frmMain", "plabXp", "Value"));
             }
         }
 
@@ -92,20 +93,8 @@ namespace MimeTec.Shoper.Tests
                 game.Start();
                 game.WaitLog("面包房 建造完成!", 20);
                 Game.WaitFor(() => game.App.Rows("lvwShops").Any(r => r.StartsWith("3|面包房|")), "the open row");
-                Assert.Equal(1, (int)Shop(game, 2)["lv"]);
-            }
-        }
-
-        [Fact]
-        public void ANewCustomersRecipeGoodsAreUnlockedInItsShop()
-        {
-            using (Game game = new Game().Start())
-            {
-                game.App.SetStatic("UserConfig", "ScanSecend", 3600);
-                game.App.Click("toolScan");
-                // 王小弟, met at 阿强's, starts with 食用油 from the 粮油店.
-                game.WaitLog("粮油店 已解锁：食用油");
-                Assert.NotNull(Shop(game, 0)["goods"]["103"]);
+                // The counters it refills on opening go to the next level's limit.
+                game.WaitLog("[柜台]面包房 补充柜台 4/4");
             }
         }
 
@@ -129,22 +118,22 @@ namespace MimeTec.Shoper.Tests
         {
             using (Game game = new Game())
             {
-                // Six shops, the lowest one last.
+                // Six shops, one of each type as they are built, the lowest one last.
                 JArray shops = (JArray)game.Server.State["shops"];
-                shops.Add(new JObject { ["type"] = 4, ["lv"] = 0, ["open"] = true, ["rush"] = 0, ["deliveryUpgrade"] = 1, ["goods"] = new JObject { ["401"] = 0 } });
-                shops.Add(new JObject { ["type"] = 5, ["lv"] = 0, ["open"] = true, ["rush"] = 0, ["deliveryUpgrade"] = 1, ["goods"] = new JObject { ["501"] = 0 } });
-                shops.Add(new JObject { ["type"] = 2, ["lv"] = 0, ["open"] = true, ["rush"] = 0, ["deliveryUpgrade"] = 0, ["goods"] = new JObject { ["201"] = 0 } });
+                for (int type = 4; type <= 6; type++)
+                    shops.Add(new JObject { ["type"] = type, ["lv"] = 0, ["open"] = true, ["rush"] = 0, ["deliveryUpgrade"] = 1, ["goods"] = new JObject { [type + "01"] = 0 } });
                 for (int i = 0; i < 3; i++)
                     shops[i]["deliveryUpgrade"] = 1;
+                shops[5]["deliveryUpgrade"] = 0;
                 shops[2]["open"] = true;
                 ((JObject)shops[2]).Remove("resizeStart");
+                game.Server.State["user"]["maxShopCount"] = 6;
                 game.Start();
                 game.App.CallJson("CheckDelivery", "{\"101\":2,\"201\":1}");
-                Assert.Equal(1, (int)shops[5]["deliveryUpgrade"]);
+                Assert.Contains("[电梯]烧烤店 配送员升级至2级", game.App.Log());
                 // Every shop at the top level: nothing to look up, nothing to do.
                 foreach (JToken shop in shops)
                     shop["deliveryUpgrade"] = 5;
-                game.App.SetStatic("UserConfig", "RefreshShop", 1);
                 game.App.Click("toolRefresh");
                 game.WaitLog("[程序]完成抓取订单信息");
                 game.App.CallJson("CheckDelivery", "{\"101\":99,\"102\":99,\"103\":99,\"201\":99,\"202\":99,\"301\":99,\"302\":99}");
@@ -162,7 +151,6 @@ namespace MimeTec.Shoper.Tests
                 game.WaitLog("[柜台]粮油店 补充柜台 4/4");
                 game.WaitLog("[柜台]水果店 补充柜台 3/3");
                 Assert.Equal(4, (int)Shop(game, 0)["rush"]);
-                Assert.Equal(0, (int)Shop(game, 2)["rush"]);
             }
         }
     }

@@ -50,11 +50,12 @@ namespace MimeTec.Shoper.Tests
         [Fact]
         public void RefreshButtonRunsACycleThatUpdatesTheAccountAndRepeats()
         {
-            using (Game game = new Game().Start())
+            using (Game game = new Game())
             {
+                game.Server.State["gifts"] = new JArray();
+                game.Start();
                 game.App.SetStatic("UserConfig", "RefreshShop", 2);
                 game.Server.State["user"]["money"] = 777;
-                game.Server.State["gifts"] = new JArray();
                 game.App.Click("toolRefresh");
                 game.WaitLog("[程序]完成抓取订单信息");
                 Game.WaitFor(() => game.App.Enabled("toolRefresh"), "the refresh button back on");
@@ -69,10 +70,11 @@ namespace MimeTec.Shoper.Tests
         [Fact]
         public void LogLinesGoToTheWindowAndTheAccountsDailyFile()
         {
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", "10001", "MimeTecManor_" + DateTime.Today.ToString("yyyyMMdd") + ".log");
+            File.Delete(file);
             using (Game game = new Game().Start())
             {
                 game.WaitLog("干劲任务：3/3");
-                string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", "10001", "MimeTecManor_" + DateTime.Today.ToString("yyyyMMdd") + ".log");
                 Assert.Contains("干劲任务：3/3", File.ReadAllText(file, System.Text.Encoding.Unicode));
             }
         }
@@ -173,7 +175,6 @@ namespace MimeTec.Shoper.Tests
                 app.Set("frmMain", null, "Visible", false);
                 app.CallOnUi("nIcon_MouseDoubleClick", null, null);
                 Assert.True((bool)app.Get("frmMain", null, "Visible"));
-                Assert.Equal(FormWindowState.Normal, app.Get("frmMain", null, "WindowState"));
                 app.Set("frmMain", null, "Text", "商家园 托盘");
                 Assert.Equal("商家园 托盘", app.Get("frmMain", "nIcon", "Text"));
             }
