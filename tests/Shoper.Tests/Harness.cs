@@ -144,19 +144,19 @@ namespace MimeTec.Shoper.Tests
         }
 
         /// <summary>
-        /// Closes the program's windows without the exit button's steps: disposed on the window's
-        /// thread, and the display told at once.
+        /// Takes the program's windows off the display, without the exit button's steps. They are
+        /// hidden, not disposed: disposing takes the form's lock, which a serving thread holds
+        /// while it waits for the window's thread.
         /// </summary>
         public void End()
         {
             if (ui != null && ui.IsAlive && Main.IsHandleCreated)
-                OnUi(() =>
+                Main.BeginInvoke(new MethodInvoker(delegate
                 {
                     foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
-                        f.Dispose();
+                        f.Hide();
                     Application.DoEvents();
-                    return 0;
-                });
+                })).AsyncWaitHandle.WaitOne(10000);
         }
 
         /// <summary>
