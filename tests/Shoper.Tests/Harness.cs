@@ -99,7 +99,21 @@ namespace MimeTec.Shoper.Tests
         public void Dispose()
         {
             App.End();
-            AppDomain.Unload(domain);
+            // Mono's unload can wait for ever on a thread caught in its web client; such a thread
+            // is stuck for good, so the test does not wait for it.
+            Thread unload = new Thread(delegate()
+            {
+                try
+                {
+                    AppDomain.Unload(domain);
+                }
+                catch (CannotUnloadAppDomainException)
+                {
+                }
+            });
+            unload.IsBackground = true;
+            unload.Start();
+            unload.Join(20000);
             Server.Stop();
         }
     }
@@ -144,9 +158,11 @@ namespace MimeTec.Shoper.Tests
         }
 
         /// <summary>
-        /// Takes the program's windows off the display, without the exit button's steps. They are
-        /// hidden, not disposed: disposing takes the form's lock, which a serving thread holds
-        /// while it waits for the window's thread.
+        /// Takes the program's windows off the display and ends its order, scan and refresh loops,
+        /// without the exit button's steps, while the window's thread still serves their last
+        /// Invoke (an aborted order thread logs through it); unloading the domain ends the rest.
+        /// The windows are hidden, not disposed: disposing takes the form's lock, which a serving
+        /// thread holds while it waits for the window's thread.
         /// </summary>
         public void End()
         {
@@ -155,8 +171,20 @@ namespace MimeTec.Shoper.Tests
                 {
                     foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
                         f.Hide();
-                    Application.DoEvents();
-                })).AsyncWaitHandle.WaitOne(10000);
+                    List<Thread> threads = ((Dictionary<int, Thread>)Field("frmMain", "makeOrderThreads")).Values.ToList();
+                    threads.Add((Thread)Field("frmMain", "ScanThread"));
+                    threads.Add((Thread)Field("frmMain", "RefreshThread"));
+                    threads.RemoveAll(t => t == null);
+                    foreach (Thread t in threads)
+                        t.Abort();
+                    DateTime end = DateTime.Now.AddSeconds(10);
+                    do
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(20);
+                    }
+                    while (threads.Any(t => t.IsAlive) && DateTime.Now < end);
+                })).AsyncWaitHandle.WaitOne(15000);
         }
 
         /// <summary>
