@@ -168,7 +168,7 @@ namespace MimeTec.Shoper
         /// Per-shop order loop that runs on its own thread and never returns normally. It idles
         /// while an order is outstanding, otherwise it builds a goods selection, places it, sleeps
         /// for its estimated duration and collects it. Any exception ends the thread after one log
-        /// line.
+        /// line, except the abort that ends the program, which ends it quietly.
         /// </summary>
         private void SendOrder(object shop_data)
         {
@@ -285,6 +285,7 @@ namespace MimeTec.Shoper
                     }
                 }
             }
+            catch (ThreadAbortException) { }
             catch (KeyNotFoundException) { ShowLog("获取订单失败(给阿木的错误，请附带GameVars保留LOG，并联系ZETA，FROM：XX" + 5*3+1 + ")"); }
             catch (Exception er)
             {
@@ -411,6 +412,7 @@ namespace MimeTec.Shoper
 
                 }
             }
+            catch (ThreadAbortException) { }
             catch (KeyNotFoundException) { ShowLog("获取赠送失败(给阿木的错误，请附带GameVars保留LOG，并联系ZETA，FROM：XX" + 6*9+4 + ")"); }
             catch (Exception er)
             {

@@ -149,10 +149,16 @@ namespace MimeTec.Shoper.Tests
         public void ExitButtonSavesTheSettingsAndEndsTheProgram()
         {
             using (SettingsFile file = new SettingsFile())
-            using (Game game = new Game().Start())
+            using (Game game = new Game())
             {
+                game.App.SetStatic("UserConfig", "Orders", true);
+                game.Start().WaitLog("[订单]粮油店 订单");
                 game.App.SetStatic("UserConfig", "ScanWait", 7);
                 game.App.Click("toolStripButton4");
+                // Mono's end aborts the order loops once Main returns, when logging would throw;
+                // here they are aborted while the window closes, which still takes a line they log.
+                game.App.End();
+                Assert.DoesNotContain("获取订单失败", game.App.Log());
                 Game.WaitFor(() => game.App.Ended, "Main to return");
                 Assert.Contains("ScanWait=\"7\"", file.Now);
             }
