@@ -160,7 +160,8 @@ namespace MimeTec.Shoper.Tests
         /// <summary>
         /// Takes the program's windows off the display and ends its order, scan and refresh loops,
         /// without the exit button's steps, while the window's thread still serves their last
-        /// Invoke (an aborted order thread logs through it); unloading the domain ends the rest.
+        /// Invoke (an order thread that logged its abort would wait on it); unloading the domain ends
+        /// the rest.
         /// The windows are hidden, not disposed: disposing takes the form's lock, which a serving
         /// thread holds while it waits for the window's thread.
         /// </summary>
