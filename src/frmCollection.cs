@@ -35,6 +35,9 @@ namespace MimeTec.Shoper
                 int key = enumerator.Current.Key;
                 int num = enumerator.Current.Value;
                 Collection collection = XmlParas.GetCollection(key);
+                // A key that the collections config file does not list is left out of the list.
+                if (collection == null || !collection.collectables.ContainsKey(key))
+                    continue;
                 string name = collection.name;
                 // Groups[name] returns null when no group has that key, so each new collection
                 // name creates a group once, using the name as both key and header.
@@ -43,8 +46,7 @@ namespace MimeTec.Shoper
                 {
                     listViewGroup1 = this.lvwCollection.Groups.Add(name, name);
                 }
-                // The same key both selects the collection and indexes its collectables, so the
-                // key must exist in that collection's collectables.
+                // The same key both selects the collection and indexes its collectables.
                 ListViewItem listViewItem = new ListViewItem(collection.collectables[key]);
                 listViewItem.SubItems.Add(num.ToString());
                 listViewItem.Group = listViewGroup1;

@@ -40,6 +40,8 @@ namespace MimeTec.Shoper
         private void InitData()
         {
             MyCustomers = new List<Customer>();
+            // A load that stops before the friends leaves the scan an empty list.
+            MyFriends = new List<QFriend>();
             LoadShop();
             // LoadShop has closed the window when the server refused the session.
             if (IsDisposed)

@@ -621,7 +621,8 @@ namespace MimeTec.Shoper
                 this.ScanTimes++;
                 this.ShowProgressTitle("正在第" + this.ScanTimes + "轮扫描...");
                 this.ShowLog("第" + this.ScanTimes + "轮扫描开始", LogStyle.Scan1);
-                if (UserConfig.ScanPart)
+                // With no friends there is no slice to take, and the round scans nobody.
+                if (UserConfig.ScanPart && this.MyFriends.Count > 0)
                 {
                     int i = 0;
                     // 按份数平分总数

@@ -48,6 +48,28 @@ namespace MimeTec.Shoper.Tests
         }
 
         [Fact]
+        public void AScanWithNoFriendsLoadedEndsItsRounds()
+        {
+            using (Game game = new Game())
+            {
+                game.Server.State["friends"] = new JObject();
+                game.Start();
+                game.App.SetStatic("UserConfig", "ScanSecend", 1);
+                game.App.SetStatic("UserConfig", "ScanPart", true);
+                game.App.Click("toolScan");
+                game.WaitLog("第2轮扫描结束");
+            }
+            // A load the server never answered has loaded no friends either.
+            using (Game game = new Game())
+            {
+                game.Server.Stop();
+                game.Start();
+                game.App.Click("toolScan");
+                game.WaitLog("第1轮扫描结束");
+            }
+        }
+
+        [Fact]
         public void RefreshButtonRunsACycleThatUpdatesTheAccountAndRepeats()
         {
             using (Game game = new Game())
@@ -82,12 +104,19 @@ namespace MimeTec.Shoper.Tests
         [Fact]
         public void CollectionButtonShowsCollectedItemsByCollection()
         {
-            using (Game game = new Game().Start())
+            using (Game game = new Game())
             {
+                // Items that the program's collections file does not list, ahead of the others: one
+                // missing from a collection it has, one of a collection it lacks.
+                JObject collections = (JObject)game.Server.State["collections"];
+                collections.AddFirst(new JProperty("31", 2));
+                collections.AddFirst(new JProperty("16", 1));
+                game.Start();
                 game.App.Click("toolStripButton1");
                 Game.WaitFor(() => game.App.IsOpen("frmCollection"), "the collection dialog");
                 string[] rows = game.App.Rows("lvwCollection", "frmCollection");
                 Assert.Contains("粮油店开业|1", rows);
+                Assert.Equal(5, rows.Length);
                 game.App.Set("frmCollection", null, "Visible", false);
             }
         }
