@@ -61,13 +61,15 @@ namespace MimeTec.Shoper
                         break;
                 }
             }
+            // A new object, so that the stored hotkey Load handed in changes only on save.
+            key = new HotKeyHelper.HotKey();
             key.modi = modiKey;
             key.key = 0;
             // Pressing only a modifier key leaves key.key at 0, so the box shows just the
             // modifiers until a non-modifier key arrives. KeyCode is the key without its
             // modifiers (Mono's KeyValue keeps them).
             bool isOk = e.KeyCode == Keys.ControlKey ||
-                        e.KeyCode == Keys.Alt ||
+                        e.KeyCode == Keys.Menu ||
                         e.KeyCode == Keys.ShiftKey ||
                         e.KeyCode == Keys.LWin || e.KeyCode == Keys.RWin;
 
@@ -122,13 +124,22 @@ namespace MimeTec.Shoper
         private void btnSave_Click(object sender, EventArgs e)
         {
             // The spinners are capped at 23, 59 and 59, so the total is between 0 and 86399
-            // seconds. A zero total is refused with an alert before anything is assigned.
+            // seconds. A zero scan or refresh total is refused with an alert before anything is
+            // assigned.
             TimeSpan ts = new TimeSpan(Convert.ToInt32(numS_Hour.Value), Convert.ToInt32(numS_Minute.Value), Convert.ToInt32(numS_Secend.Value));
             int sec = Convert.ToInt32(ts.TotalSeconds);
 
             if (sec == 0)
             {
                 Program.Alert("扫描时间不能为0!");
+                return;
+            }
+
+            TimeSpan rts = new TimeSpan(Convert.ToInt32(numR_Hour.Value), Convert.ToInt32(numR_Minute.Value), Convert.ToInt32(numR_Secend.Value));
+
+            if (rts.TotalSeconds == 0)
+            {
+                Program.Alert("刷新时间不能为0!");
                 return;
             }
 
@@ -151,16 +162,7 @@ namespace MimeTec.Shoper
 
             UserConfig.ScanWait = sec;
 
-            TimeSpan rts = new TimeSpan(Convert.ToInt32(numR_Hour.Value), Convert.ToInt32(numR_Minute.Value), Convert.ToInt32(numR_Secend.Value));
             sec = Convert.ToInt32(rts.TotalSeconds);
-
-            // This check runs after the earlier values are already assigned to UserConfig, but it
-            // returns before UserConfig.Save is called.
-            if (sec == 0)
-            {
-                Program.Alert("刷新时间不能为0!");
-                return;
-            }
 
             UserConfig.RefreshShop = sec;
 
