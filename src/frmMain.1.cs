@@ -55,6 +55,7 @@ namespace MimeTec.Shoper
                 // One SendOrder thread per open shop type, as after an opening.
                 foreach (Shop shop in MyShops.ToArray())
                 {
+                    lock (makeOrderThreads)
                     if (shop.isOpen && !makeOrderThreads.ContainsKey(shop.type))
                     {
                         Thread th = new Thread(SendOrder);

@@ -610,7 +610,9 @@ namespace MimeTec.Shoper
                                 string shop_name = shop.name;
 
                                 // Collectables counts shop openings per position, starting a
-                                // position at 1 the first time it is seen.
+                                // position at 1 the first time it is seen. Its lock keeps the
+                                // threads that count and claim at the same time apart.
+                                lock (Collectables)
                                 if (Collectables.ContainsKey(shopPosition))
                                 {
                                     Collectables[shopPosition]++;
@@ -668,6 +670,7 @@ namespace MimeTec.Shoper
                 Collection collection = data as Collection;
                 Dictionary<int, string>.Enumerator dict = collection.collectables.GetEnumerator();
                 bool complete = true;
+                lock (Collectables)
                 while (dict.MoveNext())
                 {
                     int key = dict.Current.Key;
@@ -729,6 +732,7 @@ namespace MimeTec.Shoper
                 Dictionary<int, string>.Enumerator dict_col = collection.collectables.GetEnumerator();
                 // Uses up one opening per listed position, so each opening counts toward only one
                 // claim.
+                lock (Collectables)
                 while (dict_col.MoveNext())
                 {
                     Collectables[dict_col.Current.Key]--;

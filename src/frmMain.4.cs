@@ -84,7 +84,9 @@ namespace MimeTec.Shoper
                     th.Start(new object[] { shop, ordertime });
                 }
                 // makeOrderThreads keys SendOrder threads by shop type, so only the first shop of
-                // a type to open starts one.
+                // a type to open starts one; its lock keeps shops that open at once from both
+                // starting one.
+                lock (makeOrderThreads)
                 if (!makeOrderThreads.ContainsKey(shop.type))
                 {
                     Thread th = new Thread(SendOrder);
@@ -345,6 +347,7 @@ namespace MimeTec.Shoper
                     th.Start(new object[] { shop, ordertime });
                 }
                 // Same per-type rule as after an upgrade: one SendOrder thread per shop type.
+                lock (makeOrderThreads)
                 if (!makeOrderThreads.ContainsKey(shop.type))
                 {
                     Thread th = new Thread(SendOrder);

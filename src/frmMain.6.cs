@@ -570,7 +570,7 @@ namespace MimeTec.Shoper
         public void OnReciveOrders(Customer customer, FluorineFx.Json.JavaScriptObject userData)
         {
             Control.CheckForIllegalCrossThreadCalls = false;
-            this.labSB.Text = ((Dictionary<string, object>)userData)["money"].ToString();
+            this.labSB.Text = ((Dictionary<string, object>)userData)["sell_money"].ToString();
             this.plabXp.Value = Convert.ToInt32(((Dictionary<string, object>)userData)["exp"]);
             this.plabXp.Text = "";
         }

@@ -34,6 +34,10 @@ namespace MimeTec.Shoper
         /// </summary>
         private int ScanTimes = 0;
         private Dictionary<int, Thread> makeOrderThreads = new Dictionary<int, Thread>();
+        /// <summary>
+        /// Taken by WriteLog, so threads that log at the same moment write the file one at a time.
+        /// </summary>
+        private readonly object logLock = new object();
 
         public frmMain()
         {
@@ -132,10 +136,11 @@ namespace MimeTec.Shoper
                 fileName = fileName + "\\MimeTecManor_" + DateTime.Today.ToString("yyyyMMdd") + ".log";
                 // Opened in append mode with UTF-16 encoding; each entry is a blank line, a
                 // bracketed timestamp and then the text.
+                lock (logLock)
                 using (StreamWriter sw = new StreamWriter(fileName, true, Encoding.Unicode))
                 {
                     sw.WriteLine("");
-                    sw.WriteLine("[" + System.DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss") + "]");
+                    sw.WriteLine("[" + System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + "]");
                     sw.WriteLine(log);
                     sw.Close();
                 }
