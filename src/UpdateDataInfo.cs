@@ -1,7 +1,7 @@
 /*
- * Small holders that the background threads of frmMain.3.cs hand to Invoke: each keeps the values
- * one window update needs and makes it, on the window's thread, through the main window's public
- * methods (frmMain.6.cs).
+ * Small holders that the background threads of frmMain.Commands.cs hand to Invoke: each keeps the
+ * values one window update needs and makes it, on the window's thread, through the main window's
+ * public methods (frmMain.Display.cs).
  */
 using FluorineFx.Json;
 
