@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 
 namespace MimeTec.Shoper
 {
@@ -19,7 +18,6 @@ namespace MimeTec.Shoper
 
 		private int goodCostPerPack;
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public Good()
 		{
 		}

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -8,7 +7,6 @@ namespace MimeTec.Shoper
 {
 	public static class XmlParas
 	{
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static Customer GetCustomer(int id)
 		{
 			XmlDocument doc = new XmlDocument();
@@ -44,7 +42,6 @@ namespace MimeTec.Shoper
 			return customer;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static int[] GetCustomerFamily(int id)
 		{
 			XmlDocument doc = new XmlDocument();
@@ -64,7 +61,6 @@ namespace MimeTec.Shoper
 			return members;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static Shop GetShop(int type)
 		{
 			Shop shop = new Shop();
@@ -101,7 +97,6 @@ namespace MimeTec.Shoper
 			return shop;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static Good GetGood(int id)
 		{
 			XmlDocument doc = new XmlDocument();
@@ -122,7 +117,6 @@ namespace MimeTec.Shoper
 			return good;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static Mession GetMession(int id)
 		{
 			XmlDocument doc = new XmlDocument();
@@ -141,7 +135,6 @@ namespace MimeTec.Shoper
 			return mission;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static Collection GetCollection(int id)
 		{
 			int collectionId = id / 10;
@@ -166,7 +159,6 @@ namespace MimeTec.Shoper
 			return collection;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static List<Collection> GetCollectables()
 		{
 			List<Collection> collections = new List<Collection>();
@@ -191,7 +183,6 @@ namespace MimeTec.Shoper
 			return collections;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string GetPartName(int id)
 		{
 			XmlDocument doc = new XmlDocument();
@@ -205,7 +196,6 @@ namespace MimeTec.Shoper
 			return partNode.Attributes["name"].Value;
 		}
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static string GetShopParams(string name)
 		{
 			XmlDocument doc = new XmlDocument();

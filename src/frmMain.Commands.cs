@@ -18,7 +18,6 @@ using System;
 using System.Threading;
 using System.Windows.Forms;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 using System.Collections.Generic;
 
@@ -39,7 +38,6 @@ namespace MimeTec.Shoper
         /// the amount requested. The result is true only when the reply has a CLIENT_ERROR key; any
         /// other reply, and every exception, gives false.
         /// </summary>
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private bool MakeOrder(int shop_position, Dictionary<int, int> orders)
         {
             try
@@ -111,7 +109,6 @@ namespace MimeTec.Shoper
         /// object and cast to Shop each time, so a null or non-Shop argument throws on first use
         /// and ends in the general catch.
         /// </summary>
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void ReciveOrder(object shop)
         {
             try
@@ -271,7 +268,6 @@ namespace MimeTec.Shoper
         /// on reaching maxSat2 raises its star level and may then raise the whole family. Any
         /// non-zero reply code logs the raw reply and stops before local state changes.
         /// </summary>
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void DelightCustomer(object data)
         {
             try
@@ -434,7 +430,6 @@ namespace MimeTec.Shoper
         /// Claims the daily mission with the given id and returns a short status text with the
         /// level. Unknown statuses and any failure give an empty string.
         /// </summary>
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private string AchieveDailyMission(int id)
         {
             try
@@ -507,7 +502,6 @@ namespace MimeTec.Shoper
         /// Goes through the daily missions array and claims each of the three titled mission kinds
         /// once it is both unclaimed and complete. Data that is not a JavaScriptArray does nothing.
         /// </summary>
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void DailyMissions(object data)
         {
             try
@@ -575,7 +569,6 @@ namespace MimeTec.Shoper
         /// Refills counters by calling SendRush for each shop in MyShops in list order on the
         /// calling thread. It does nothing when there are no shops.
         /// </summary>
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void CheckRush()
         {
             for (int i = 0; i < MyShops.Count; i++)

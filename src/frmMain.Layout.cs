@@ -5,7 +5,6 @@ using ECo8dAxFuP8Y8VDWW5;
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 namespace MimeTec.Shoper
@@ -15,7 +14,6 @@ namespace MimeTec.Shoper
   		/// <summary>
   		/// The toolbar starts disabled, and layout stays suspended until every control is added.
   		/// </summary>
-  		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void InitializeComponent()
 		{
 			this.components = new Container();

@@ -14,7 +14,6 @@ using System.Windows.Forms;
 using System.Threading;
 using System.Diagnostics;
 using System.Drawing.Imaging;
-using System.Runtime.CompilerServices;
 using FluorineFx;
 using FluorineFx.Json;
 
@@ -30,7 +29,6 @@ namespace MimeTec.Shoper
         /// jobs. Because any exception leaves the method early, later steps and the
         /// LastLoasShopTime stamp only happen when all earlier ones succeed.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void LoadShop()
         {
             try
@@ -279,7 +277,6 @@ namespace MimeTec.Shoper
         /// that order. The lock on the form serializes this rebuild with any other code that locks
         /// the form.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowFriendList()
         {
             MyFriends.Sort(CompareFriends);
@@ -294,12 +291,10 @@ namespace MimeTec.Shoper
         /// <summary>
         /// Opens the status-bar link in the default browser through the shell.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void toolStripStatusLabel1_Click(object sender, EventArgs e)
         {
             Process.Start("http://ufo.house.qq.com/");
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void toolStripStatusLabel4_Click(object sender, EventArgs e)
         {
             Process.Start("http://www.toolsite.example/");
@@ -311,7 +306,6 @@ namespace MimeTec.Shoper
         /// handle already exists during Load. Any exception is swallowed, leaving the form open
         /// without loading.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void frmMain_Load(object sender, EventArgs e)
         {
             try
@@ -334,7 +328,6 @@ namespace MimeTec.Shoper
         /// button is mapped to its case here; the scan button stops a running scan and starts one
         /// otherwise.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void toolStrip1_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
             string text = e.ClickedItem.Text;
@@ -403,7 +396,6 @@ namespace MimeTec.Shoper
         /// page, and the loop waits up to 500 polls of 50 ms, about 25 seconds, for it to finish
         /// before ending the UI thread. Errors are ignored so that closing always proceeds.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void frmMain_FormClosing(object sender, FormClosingEventArgs e)
         {
             try
@@ -433,7 +425,6 @@ namespace MimeTec.Shoper
         /// <summary>
         /// Keeps the tray icon's tooltip the same as the window title.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void frmMain_TextChanged(object sender, EventArgs e)
         {
             nIcon.Text = this.Text;
@@ -442,7 +433,6 @@ namespace MimeTec.Shoper
         /// Minimizing hides the window from the taskbar and shows the tray icon instead.
         /// Double-clicking the tray icon reverses this.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void frmMain_SizeChanged(object sender, EventArgs e)
         {
             if (this.WindowState == FormWindowState.Minimized)
@@ -456,7 +446,6 @@ namespace MimeTec.Shoper
         /// Restores the window: it becomes visible, returns to the normal size and is brought to
         /// the front.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void nIcon_MouseDoubleClick(object sender, MouseEventArgs e)
         {
             this.Visible = true;
@@ -464,7 +453,6 @@ namespace MimeTec.Shoper
             this.Show();
             this.Activate();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void tmnuQuit_Click(object sender, EventArgs e)
         {
             this.Close();
@@ -474,17 +462,14 @@ namespace MimeTec.Shoper
         /// Disables the refresh button. EnableLoadShop and EnablePickup both turn the same button
         /// back on.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DisableloadShop()
         {
             toolRefresh.Enabled = false;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void EnableLoadShop()
         {
             toolRefresh.Enabled = true;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void EnablePickup()
         {
             toolRefresh.Enabled = true;
@@ -492,14 +477,12 @@ namespace MimeTec.Shoper
         /// <summary>
         /// Enables the whole toolbar.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void EnableMenu()
         {
             tool.Enabled = true;
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearCustomer()
         {
             lvwCustomers.Items.Clear();
@@ -509,7 +492,6 @@ namespace MimeTec.Shoper
         /// width so the columns still fit beside the vertical scrollbar. Otherwise the column goes
         /// back to 103.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearCustomerSB()
         {
             if (lvwCustomers.Items.Count > 13)
@@ -521,7 +503,6 @@ namespace MimeTec.Shoper
                 colCustomerName.Width = 103;
             }
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearShop()
         {
             lvwShops.Items.Clear();
@@ -531,7 +512,6 @@ namespace MimeTec.Shoper
         /// the group caption. The name column shrinks by the scrollbar width past 24 rows, the same
         /// way as the customer list.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ShowFriend()
         {
             lvwFriends.Items.Clear();
@@ -555,7 +535,6 @@ namespace MimeTec.Shoper
         /// Registers the configured modifier and key as a global hotkey on this window's handle
         /// under the HOTKEY id. FormClosing unregisters the same id.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetHotKey()
         {
             HotKeyHelper.RegisterHotKey(this.Handle, HOTKEY, UserConfig.HotKey.modi, UserConfig.HotKey.key);
@@ -568,12 +547,10 @@ namespace MimeTec.Shoper
         internal class FindQFriendClass
         {
             private int id = 0;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public FindQFriendClass(int id)
             {
                 this.id = id;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public bool Find(QFriend f)
             {
                 if (f.uid == id)
@@ -592,12 +569,10 @@ namespace MimeTec.Shoper
         internal class FindGoodClass
         {
             private int id = 0;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public FindGoodClass(int id)
             {
                 this.id = id;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public bool Find(Good g)
             {
                 if (g.id == id)
@@ -617,12 +592,10 @@ namespace MimeTec.Shoper
         internal class FindShopClass
         {
             private int type = 0;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public FindShopClass(int type)
             {
                 this.type = type;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public bool Find(Shop f)
             {
                 if (f.type == type)
@@ -641,12 +614,10 @@ namespace MimeTec.Shoper
         internal class FindCustomerClass
         {
             private int id = 0;
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public FindCustomerClass(int id)
             {
                 this.id = id;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             public bool Find(Customer c)
             {
                 if (c.id == id)

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Globalization;
 using System.Resources;
-using System.Runtime.CompilerServices;
 
 #pragma warning disable CA1707, CA1707, CS3008, IDE1006, SA1300, SA1302, SA1303, SA1307, SA1309, SA1310, SA1311, SA1312, SA1313, SA1500, SA1502, SA1503, SA1505, SA1507, SA1508, SA1512, SA1515, SA1516, SA1600, SA1602, SA1611, SA1623, SA1629
 
@@ -17,7 +16,6 @@ namespace MimeTec.Shoper.Properties
 
 		private static CultureInfo resourceCulture;
 
-		[MethodImpl(MethodImplOptions.NoInlining)]
 		internal Resources()
 		{
 		}
