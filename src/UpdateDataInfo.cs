@@ -62,26 +62,16 @@ namespace MimeTec.Shoper
         }
     }
 
-    public class LevelHolder
-    {
-        public int level;
-    }
-
-    public class IndexHolder
-    {
-        public int i;
-    }
-
     /// <summary>
     /// 家族升级时的一位成员
     /// </summary>
     public class FamilyMember
     {
-        public Customer c;
+        public Customer customer;
 
         public void updateCustomerSatMax()
         {
-            Program.MainForm.UpdateCustomer(this.c, this.c.level);
+            Program.MainForm.UpdateCustomer(this.customer, this.customer.level);
         }
     }
 }

@@ -106,16 +106,17 @@ namespace MimeTec.Shoper
 
         /// <summary>
         /// Collects delivered goods for one shop and recounts its shelves. The argument is typed
-        /// object and cast to Shop each time, so a null or non-Shop argument throws on first use
-        /// and ends in the general catch.
+        /// object and cast to Shop, so a null or non-Shop argument throws on first use and ends in
+        /// the general catch.
         /// </summary>
-        private void ReciveOrder(object shop)
+        private void ReciveOrder(object shop_data)
         {
             try
             {
+                Shop shop = shop_data as Shop;
                 // Blocks the calling thread in ten-minute steps (600000 ms) until the shop is
                 // open, so this should not run on the form thread.
-                while (!(shop as Shop).isOpen)
+                while (!shop.isOpen)
                 {
                     Thread.Sleep(600000);
                 }
@@ -125,7 +126,7 @@ namespace MimeTec.Shoper
                 jsonObject.Add("cmd", "RecvGoodsFromShop");
 
                 var jsonData = new JavaScriptObject();
-                jsonData.Add("shop_position", (shop as Shop).position);
+                jsonData.Add("shop_position", shop.position);
                 jsonData.Add("secret", GameVars.secret);
                 jsonData.Add("uid", GameVars.uid);
                 jsonObject.Add("data", jsonData);
@@ -142,7 +143,7 @@ namespace MimeTec.Shoper
                 // is checked, so it is cleared even when the collection did not go through.
                 String response = Program.httpHelper.GetHtmls(btUrl, playUrl, true);
 
-                (shop as Shop).order = false;
+                shop.order = false;
 
                 // 处理返回的数据
                 var responseObject = JavaScriptConvert.DeserializeObject(response) as JavaScriptObject;
@@ -180,12 +181,12 @@ namespace MimeTec.Shoper
 
                 // Each step down from user to temp_data to shops returns quietly when the value is
                 // missing or is not an object.
-                JavaScriptObject userseObj = responseObject["user"] as JavaScriptObject;
-                if (userseObj == null)
+                JavaScriptObject userObj = responseObject["user"] as JavaScriptObject;
+                if (userObj == null)
                     return;
                 UpdateDataInfo data = new UpdateDataInfo();
-                data.shop = shop as Shop;
-                data.userData = userseObj["temp_data"] as JavaScriptObject;
+                data.shop = shop;
+                data.userData = userObj["temp_data"] as JavaScriptObject;
 
                 if (data.userData == null)
                     return;
@@ -193,18 +194,18 @@ namespace MimeTec.Shoper
                 //数据更新     
                 this.Invoke(new MethodInvoker(data.GeTempData));
 
-                JavaScriptObject shopObj = userseObj["shops"] as JavaScriptObject;
+                JavaScriptObject shopObj = userObj["shops"] as JavaScriptObject;
                 if (shopObj == null)
                     return;
 
-                JavaScriptObject shopData = shopObj[(shop as Shop).position.ToString()] as JavaScriptObject;
+                JavaScriptObject shopData = shopObj[shop.position.ToString()] as JavaScriptObject;
 
                 // Walks the shop's goods-index to quantity pairs. Quantities are written onto
                 // goods already in shop.goods, and indexes not found there are skipped.
                 var enumerator = shopData.GetEnumerator();
-                (data).crisis = 0;
+                data.crisis = 0;
                 int normal = 0;
-                (data).fillup = 0;
+                data.fillup = 0;
                 while (enumerator.MoveNext())
                 {
                     var keyValuePair = enumerator.Current;
@@ -213,7 +214,7 @@ namespace MimeTec.Shoper
                     Good good;
 
                     FindGoodClass fgc = new FindGoodClass(goodsIndex);
-                    good = (shop as Shop).goods.Find(fgc.Find);
+                    good = shop.goods.Find(fgc.Find);
 
                     if (good != null)
                         good.quantity = quantity;
@@ -226,11 +227,11 @@ namespace MimeTec.Shoper
                     // and one with 0 as crisis.
                     if (good.packs == 0)
                     {
-                        (data).crisis++;
+                        data.crisis++;
                     }
-                    else if (good.packs == (shop as Shop).level + 3)
+                    else if (good.packs == shop.level + 3)
                     {
-                        (data).fillup++;
+                        data.fillup++;
                     }
                     else
                     {
@@ -241,7 +242,7 @@ namespace MimeTec.Shoper
                 // The counts are shown on the form thread only after the whole loop has run, so a
                 // missing shop entry above throws before any count is shown.
                 this.Invoke(new MethodInvoker(data.ShowCount));
-                ShowLog(((shop as Shop).name + " " + delivered), frmMain.LogStyle.ReciveOrder);
+                ShowLog(shop.name + " " + delivered, frmMain.LogStyle.ReciveOrder);
                 if (responseObject.ContainsKey("events"))
                 {
                     Thread ts = new Thread(new ParameterizedThreadStart(ShowEvents));
@@ -272,15 +273,14 @@ namespace MimeTec.Shoper
         {
             try
             {
-                MethodInvoker upMethod = null;
-                MethodInvoker afterMethod = null;
+                Customer customer = data as Customer;
 
                 String btUrl = GameVars.bridgeUrl;
                 var jsonObject = new JavaScriptObject();
                 jsonObject.Add("cmd", "AchieveCustomer");
 
                 var jsonData = new JavaScriptObject();
-                jsonData.Add("customer_id", (data as Customer).id);
+                jsonData.Add("customer_id", customer.id);
                 jsonData.Add("secret", GameVars.secret);
                 jsonData.Add("uid", GameVars.uid);
                 jsonObject.Add("data", jsonData);
@@ -317,50 +317,45 @@ namespace MimeTec.Shoper
 
 
                 UpdateDataInfo udi = new UpdateDataInfo();
-                udi.customer = data as Customer;
+                udi.customer = customer;
                 udi.userData = (responseObject["user"] as JavaScriptObject)["temp_data"] as JavaScriptObject;
 
-                (data as Customer).sat += 1;
-                ShowLog("招待" + (data as Customer).name, frmMain.LogStyle.DelightCustomer);
+                customer.sat += 1;
+                ShowLog("招待" + customer.name, frmMain.LogStyle.DelightCustomer);
 
                 // Locking the form object keeps concurrent serving threads from marshalling their
                 // UI updates at the same moment, although each Invoke still runs on the form
                 // thread.
                 lock (this)
                 {
-                    if (upMethod == null)
-                    {
-                        upMethod = new MethodInvoker(udi.UpdateCustomer);
-                    }
-
-                    this.Invoke(upMethod);
+                    this.Invoke(new MethodInvoker(udi.UpdateCustomer));
                 }
 
                 // The test is exact equality, so level-up happens only on the serve that brings
                 // sat to exactly maxSat2.
-                if ((data as Customer).sat == (data as Customer).maxSat2)
+                if (customer.sat == customer.maxSat2)
                 {
-                    (data as Customer).level += 1;
-                    ShowLog(("提升" + (data as Customer).name + "至最高" + (data as Customer).level + "星级"), frmMain.LogStyle.UpdateCustomer);
+                    customer.level += 1;
+                    ShowLog("提升" + customer.name + "至最高" + customer.level + "星级", frmMain.LogStyle.UpdateCustomer);
 
-                    CustomerGood(data as Customer);
+                    CustomerGood(customer);
 
                     bool isConform = true;
                     // The family counts as ready only when every member id listed by
                     // XmlParas.GetCustomerFamily is present in MyCustomers at the new level. One
                     // missing or lower member cancels the family step.
-                    int[] rClass = XmlParas.GetCustomerFamily((data as Customer).family_id);
+                    int[] familyMembers = XmlParas.GetCustomerFamily(customer.family_id);
 
-                    for (int i = 0; i < rClass.Length; i++)
+                    for (int i = 0; i < familyMembers.Length; i++)
                     {
-                        FindCustomerClass fcc = new FindCustomerClass(rClass[i]);
+                        FindCustomerClass fcc = new FindCustomerClass(familyMembers[i]);
                         Customer rCustomer = MyCustomers.Find(fcc.Find);
                         if (rCustomer == null)
                         {
                             isConform = false;
                             break;
                         }
-                        else if (rCustomer.level != (data as Customer).level)
+                        else if (rCustomer.level != customer.level)
                         {
                             isConform = false;
                             break;
@@ -369,32 +364,24 @@ namespace MimeTec.Shoper
 
                     if (isConform)
                     {
-                        LevelHolder ts = new LevelHolder();
-                        ShowLog(("尝试提升家族" + (data as Customer).family_name + "至最高" + (data as Customer).level + "星级"), frmMain.LogStyle.UpdateCustomer);
-                        ts.level = (data as Customer).level;
+                        int familyLevel = customer.level;
+                        ShowLog("尝试提升家族" + customer.family_name + "至最高" + customer.level + "星级", frmMain.LogStyle.UpdateCustomer);
                         // The family level is capped at 2, so a customer reaching level 3 still
                         // sets family_level to 2.
-                        if (ts.level > 2) ts.level = 2;
-                        IndexHolder us = new IndexHolder();
+                        if (familyLevel > 2) familyLevel = 2;
                         // Every customer in the family, including the one just served, has sat
                         // reset to 0 and its target rescaled. For example, maxSat1 6 at family
                         // level 2 gives maxSat2 6 × 2² = 24.
-                        for (us.i = 0; us.i < MyCustomers.Count; us.i++ )
+                        for (int i = 0; i < MyCustomers.Count; i++)
                         {
-                            MethodInvoker upCusMethod = null;
-
-                            FamilyMember vs = new FamilyMember();
-                            vs.c = MyCustomers[us.i];
-                            if (vs.c.family_id == (data as Customer).family_id)
+                            FamilyMember member = new FamilyMember();
+                            member.customer = MyCustomers[i];
+                            if (member.customer.family_id == customer.family_id)
                             {
-                                vs.c.family_level = ts.level;
-                                vs.c.sat = 0;
-                                vs.c.maxSat2 = Convert.ToInt32(vs.c.maxSat1 * Math.Pow(2, ts.level));
-                                if (upCusMethod == null)
-                                {
-                                    upCusMethod = new MethodInvoker(vs.updateCustomerSatMax);
-                                }
-                                this.Invoke(upCusMethod);
+                                member.customer.family_level = familyLevel;
+                                member.customer.sat = 0;
+                                member.customer.maxSat2 = Convert.ToInt32(member.customer.maxSat1 * Math.Pow(2, familyLevel));
+                                this.Invoke(new MethodInvoker(member.updateCustomerSatMax));
                             }
                         }
                     }
@@ -404,12 +391,7 @@ namespace MimeTec.Shoper
                 // whichever path was taken above.
                 lock (this)
                 {
-                    if (afterMethod == null)
-                    {
-                        afterMethod = new MethodInvoker(udi.AfterGetData);
-                    }
-
-                    this.Invoke(afterMethod);
+                    this.Invoke(new MethodInvoker(udi.AfterGetData));
                 }
             }
             catch (KeyNotFoundException)
@@ -506,11 +488,12 @@ namespace MimeTec.Shoper
         {
             try
             {
-                if (!(data as JavaScriptArray == null))
+                JavaScriptArray missions = data as JavaScriptArray;
+                if (missions != null)
                 {
-                    for (int i = 0; i < (data as JavaScriptArray).Count; i++)
+                    for (int i = 0; i < missions.Count; i++)
                     {
-                        JavaScriptObject o = (data as JavaScriptArray)[i] as JavaScriptObject;
+                        JavaScriptObject o = missions[i] as JavaScriptObject;
                         String type = o["title"].ToString();
                         int cur_level = Convert.ToInt32(o["cur_level"]);
                         int level = Convert.ToInt32(o["level"]);

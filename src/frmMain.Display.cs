@@ -209,17 +209,17 @@ namespace MimeTec.Shoper
         public void LoadUser(FluorineFx.Json.JavaScriptObject userData)
         {
             Control.CheckForIllegalCrossThreadCalls = false;
-            this.Text = string.Format("[{0}]-[{1}]{2}", (object)User.QQ, (object)User.name, (object)"商家园");
+            this.Text = string.Format("[{0}]-[{1}]{2}", User.QQ, User.name, "商家园");
             this.labMaster.Text = User.name;
-            this.labGB.Text = ((Dictionary<string, object>)userData)["money"].ToString();
-            this.labSB.Text = ((Dictionary<string, object>)userData)["sell_money"].ToString();
-            this.labLevel.Text = ((Dictionary<string, object>)userData)["level"].ToString();
-            this.plabXp.MaxValue = Convert.ToInt32(((Dictionary<string, object>)userData)["max_exp"].ToString());
-            this.plabXp.Value = Convert.ToInt32(((Dictionary<string, object>)userData)["exp"].ToString());
-            this.plabXp.Text = this.plabXp.Value.ToString() + "/" + (object)this.plabXp.MaxValue;
-            this.plabLove.MaxValue = Convert.ToInt32(((Dictionary<string, object>)userData)["sympathy_max_point"].ToString());
-            this.plabLove.Value = Convert.ToInt32(((Dictionary<string, object>)userData)["sympathy_point"].ToString());
-            this.plabLove.Text = this.plabLove.Value.ToString() + "/" + (object)this.plabLove.MaxValue;
+            this.labGB.Text = userData["money"].ToString();
+            this.labSB.Text = userData["sell_money"].ToString();
+            this.labLevel.Text = userData["level"].ToString();
+            this.plabXp.MaxValue = Convert.ToInt32(userData["max_exp"].ToString());
+            this.plabXp.Value = Convert.ToInt32(userData["exp"].ToString());
+            this.plabXp.Text = this.plabXp.Value.ToString() + "/" + this.plabXp.MaxValue;
+            this.plabLove.MaxValue = Convert.ToInt32(userData["sympathy_max_point"].ToString());
+            this.plabLove.Value = Convert.ToInt32(userData["sympathy_point"].ToString());
+            this.plabLove.Text = this.plabLove.Value.ToString() + "/" + this.plabLove.MaxValue;
         }
 
         #endregion
@@ -234,7 +234,7 @@ namespace MimeTec.Shoper
         public void AddShop(Shop shop, string state)
         {
             Control.CheckForIllegalCrossThreadCalls = false;
-            ListViewItem listViewItem = (ListViewItem)null;
+            ListViewItem listViewItem = null;
             for (int index = 0; index < this.lvwShops.Items.Count; ++index)
             {
                 if (Convert.ToInt32(this.lvwShops.Items[index].Tag) == shop.type)
@@ -279,7 +279,7 @@ namespace MimeTec.Shoper
             {
                 listViewItem = new ListViewItem();
                 listViewItem.UseItemStyleForSubItems = false;
-                listViewItem.Tag = (object)shop.type;
+                listViewItem.Tag = shop.type;
                 listViewItem.Text = (shop.position + 1).ToString();
                 if (shop.isOpen)
                 {
@@ -331,10 +331,10 @@ namespace MimeTec.Shoper
         {
             Control.CheckForIllegalCrossThreadCalls = false;
             ListViewItem listViewItem = new ListViewItem();
-            listViewItem.Tag = (object)customer.id;
+            listViewItem.Tag = customer.id;
             listViewItem.Text = customer.name;
             listViewItem.SubItems.Add(customer.level.ToString());
-            listViewItem.SubItems.Add(customer.sat.ToString() + "/" + (object)customer.maxSat2);
+            listViewItem.SubItems.Add(customer.sat.ToString() + "/" + customer.maxSat2);
             this.lvwCustomers.Items.Add(listViewItem);
             if (this.lvwCustomers.Items.Count > 13)
                 this.colCustomerName.Width = 103 - SystemInformation.VerticalScrollBarWidth;
@@ -355,12 +355,12 @@ namespace MimeTec.Shoper
         {
             Control.CheckForIllegalCrossThreadCalls = false;
             this.labLevel.Text = level.ToString();
-            this.labGB.Text = ((Dictionary<string, object>)jso)["money"].ToString();
-            this.labSB.Text = ((Dictionary<string, object>)jso)["sell_money"].ToString();
-            this.plabXp.MaxValue = Convert.ToInt32(((Dictionary<string, object>)jso)["exp_max"].ToString());
+            this.labGB.Text = jso["money"].ToString();
+            this.labSB.Text = jso["sell_money"].ToString();
+            this.plabXp.MaxValue = Convert.ToInt32(jso["exp_max"].ToString());
             this.plabXp.Text = "";
-            this.plabLove.MaxValue = Convert.ToInt32(((Dictionary<string, object>)jso)["sympathy_max_point"].ToString());
-            this.plabLove.Value = Convert.ToInt32(((Dictionary<string, object>)jso)["sympathy_point"].ToString());
+            this.plabLove.MaxValue = Convert.ToInt32(jso["sympathy_max_point"].ToString());
+            this.plabLove.Value = Convert.ToInt32(jso["sympathy_point"].ToString());
             this.plabLove.Text = "";
         }
 
@@ -375,11 +375,11 @@ namespace MimeTec.Shoper
         public void OnOpenTitle(FluorineFx.Json.JavaScriptObject userData)
         {
             Control.CheckForIllegalCrossThreadCalls = false;
-            this.labSB.Text = ((Dictionary<string, object>)userData)["sell_money"].ToString();
-            this.labLevel.Text = ((Dictionary<string, object>)userData)["level"].ToString();
-            this.plabLove.Value = Convert.ToInt32(((Dictionary<string, object>)userData)["sympathy_point"]);
+            this.labSB.Text = userData["sell_money"].ToString();
+            this.labLevel.Text = userData["level"].ToString();
+            this.plabLove.Value = Convert.ToInt32(userData["sympathy_point"]);
             this.plabLove.Text = "";
-            this.plabXp.Value = Convert.ToInt32(((Dictionary<string, object>)userData)["exp"]);
+            this.plabXp.Value = Convert.ToInt32(userData["exp"]);
             this.plabXp.Text = "";
         }
 
@@ -394,11 +394,11 @@ namespace MimeTec.Shoper
         public void LoadShop(FluorineFx.Json.JavaScriptObject userData)
         {
             Control.CheckForIllegalCrossThreadCalls = false;
-            this.labSB.Text = ((Dictionary<string, object>)userData)["sell_money"].ToString();
-            this.labGB.Text = ((Dictionary<string, object>)userData)["money"].ToString();
-            this.labLevel.Text = ((Dictionary<string, object>)userData)["level"].ToString();
-            this.plabXp.Value = Convert.ToInt32(((Dictionary<string, object>)userData)["exp"]);
-            this.plabXp.Text = this.plabXp.Value.ToString() + "/" + (object)this.plabXp.MaxValue;
+            this.labSB.Text = userData["sell_money"].ToString();
+            this.labGB.Text = userData["money"].ToString();
+            this.labLevel.Text = userData["level"].ToString();
+            this.plabXp.Value = Convert.ToInt32(userData["exp"]);
+            this.plabXp.Text = this.plabXp.Value.ToString() + "/" + this.plabXp.MaxValue;
         }
 
         #endregion
@@ -413,12 +413,12 @@ namespace MimeTec.Shoper
         public void LoadShopItems(object shop, FluorineFx.Json.JavaScriptObject userData)
         {
             Control.CheckForIllegalCrossThreadCalls = false;
-            this.labSB.Text = ((Dictionary<string, object>)userData)["sell_money"].ToString();
-            this.labLevel.Text = ((Dictionary<string, object>)userData)["level"].ToString();
-            this.plabXp.Value = Convert.ToInt32(((Dictionary<string, object>)userData)["exp"]);
+            this.labSB.Text = userData["sell_money"].ToString();
+            this.labLevel.Text = userData["level"].ToString();
+            this.plabXp.Value = Convert.ToInt32(userData["exp"]);
             this.plabXp.Text = "";
             int num1 = 0;
-            foreach (FluorineFx.Json.JavaScriptObject javaScriptObject in (IEnumerable)((Dictionary<string, object>)userData)["item"])
+            foreach (FluorineFx.Json.JavaScriptObject javaScriptObject in (IEnumerable)userData["item"])
             {
                 if (javaScriptObject != null)
                 {
@@ -478,14 +478,14 @@ namespace MimeTec.Shoper
         public void UpdateCustomer(Customer customer, FluorineFx.Json.JavaScriptObject userData)
         {
             Control.CheckForIllegalCrossThreadCalls = false;
-            if (((Dictionary<string, object>)userData).ContainsKey("sympathy_point"))
-                this.plabLove.Value = Convert.ToInt32(((Dictionary<string, object>)userData)["sympathy_point"]);
+            if (userData.ContainsKey("sympathy_point"))
+                this.plabLove.Value = Convert.ToInt32(userData["sympathy_point"]);
             else
                 --this.plabLove.Value;
             this.plabLove.Text = "";
-            if (((Dictionary<string, object>)userData).ContainsKey("exp"))
+            if (userData.ContainsKey("exp"))
             {
-                this.plabXp.Value = Convert.ToInt32(((Dictionary<string, object>)userData)["exp"]);
+                this.plabXp.Value = Convert.ToInt32(userData["exp"]);
                 this.plabXp.Text = "";
             }
             foreach (ListViewItem listViewItem in this.lvwCustomers.Items)
@@ -493,7 +493,7 @@ namespace MimeTec.Shoper
                 if (Convert.ToInt32(listViewItem.Tag) == customer.id)
                 {
                     listViewItem.SubItems[1].Text = customer.level.ToString();
-                    listViewItem.SubItems[2].Text = customer.sat.ToString() + "/" + (object)customer.maxSat2;
+                    listViewItem.SubItems[2].Text = customer.sat.ToString() + "/" + customer.maxSat2;
                     break;
                 }
             }
@@ -517,7 +517,7 @@ namespace MimeTec.Shoper
                 {
                     ListViewItem listViewItem = this.lvwCustomers.Items[i];
                     listViewItem.SubItems[1].Text = level.ToString();
-                    listViewItem.SubItems[2].Text = customer.sat.ToString() + "/" + (object)customer.maxSat2;
+                    listViewItem.SubItems[2].Text = customer.sat.ToString() + "/" + customer.maxSat2;
                     break;
                 }
             }
@@ -534,10 +534,10 @@ namespace MimeTec.Shoper
         public void LoadRepo(FluorineFx.Json.JavaScriptObject userData)
         {
             Control.CheckForIllegalCrossThreadCalls = false;
-            this.labGB.Text = ((Dictionary<string, object>)userData)["money"].ToString();
-            this.labSB.Text = ((Dictionary<string, object>)userData)["sell_money"].ToString();
-            this.labLevel.Text = ((Dictionary<string, object>)userData)["level"].ToString();
-            this.plabXp.Value = Convert.ToInt32(((Dictionary<string, object>)userData)["exp"]);
+            this.labGB.Text = userData["money"].ToString();
+            this.labSB.Text = userData["sell_money"].ToString();
+            this.labLevel.Text = userData["level"].ToString();
+            this.plabXp.Value = Convert.ToInt32(userData["exp"]);
             this.plabXp.Text = "";
         }
 
@@ -570,8 +570,8 @@ namespace MimeTec.Shoper
         public void OnReciveOrders(Customer customer, FluorineFx.Json.JavaScriptObject userData)
         {
             Control.CheckForIllegalCrossThreadCalls = false;
-            this.labSB.Text = ((Dictionary<string, object>)userData)["sell_money"].ToString();
-            this.plabXp.Value = Convert.ToInt32(((Dictionary<string, object>)userData)["exp"]);
+            this.labSB.Text = userData["sell_money"].ToString();
+            this.plabXp.Value = Convert.ToInt32(userData["exp"]);
             this.plabXp.Text = "";
         }
 

@@ -488,10 +488,6 @@ namespace MimeTec.Shoper
                 {
                     JavaScriptObject jso = jarr[i] as JavaScriptObject;
 
-                    // Reset on every event, so the new_customer branch always creates a fresh
-                    // delegate for the customer it found.
-                    MethodInvoker mi = null;
-
                     // 事件描述
                     string event_desc = jso["event"].ToString();
                     switch (event_desc)
@@ -553,13 +549,9 @@ namespace MimeTec.Shoper
                             // The customer is added before the family check below, so it counts
                             // toward its own family.
                             MyCustomers.Add(find);
-                            if (mi == null)
-                            {
-                                mi = new MethodInvoker(find.BindPicture);
-                            }
                             // BindPicture runs on the UI thread through Invoke because this method
                             // runs on the scan thread.
-                            Invoke(mi);
+                            Invoke(new MethodInvoker(find.BindPicture));
 
                             ShowLog("遇到新朋友：" + find.name + "。（满意度：" + customer_sat, LogStyle.Customer);
                             // Unlocks the ingredients for the customer's level 0 recipe in any
@@ -640,7 +632,7 @@ namespace MimeTec.Shoper
                             int level = Convert.ToInt32(jso["level"]);
                             ShowLog("经过科学家修改基因，现在厨师等级为" + level + "！赶快升级餐厅吧！", LogStyle.Events);
                             // Runs FastFetch on the UI thread after the level change is logged.
-                            Invoke(new MethodInvoker(FastFetch.Invoke));
+                            Invoke(FastFetch);
                             break;
                         default:
                             break;

@@ -182,7 +182,6 @@ namespace MimeTec.Shoper
                         // to wait on.
                         if (havest.ContainsKey("toBirth"))
                         {
-                            object len = havest["toBirth"];
                             shop.order = true;
                             string time = havest["birthTime"].ToString();
                             Thread thread = new Thread(new ParameterizedThreadStart(CheckRecive));

@@ -74,7 +74,6 @@ namespace MimeTec.Shoper
                 LoadGoods(shop, d["repositories"] as JavaScriptObject);
                 if (d.ContainsKey("order"))
                 {
-                    object order = d["order"];
                     // An order in the reply marks the shop and hands the order value, as a string,
                     // to a CheckRecive thread.
                     shop.order = true;
@@ -211,10 +210,10 @@ namespace MimeTec.Shoper
                     Dictionary<string, object>.Enumerator paIt = frds.GetEnumerator();
                     while (paIt.MoveNext())
                     {
-                        int id = Convert.ToInt32(((KeyValuePair<string, object>)paIt.Current).Key);
-                        JavaScriptObject obj = ((KeyValuePair<string, object>)paIt.Current).Value as JavaScriptObject;
+                        int id = Convert.ToInt32(paIt.Current.Key);
+                        JavaScriptObject obj = paIt.Current.Value as JavaScriptObject;
                         // Looks up an existing entry by numeric id through FindQFriendClass.
-                        QFriend frd = MyFriends.Find(new Predicate<QFriend>(new FindQFriendClass(id).Find));
+                        QFriend frd = MyFriends.Find(new FindQFriendClass(id).Find);
                         if (frd != null)
                         {
                             // For a known friend, the realName value in brackets is appended to
@@ -339,7 +338,6 @@ namespace MimeTec.Shoper
                 LoadGoods(shop, d["repositories"] as JavaScriptObject);
                 if (d.ContainsKey("order"))
                 {
-                    object order = d["order"];
                     shop.order = true;
                     string ordertime = d["order"].ToString();
                     Thread th = new Thread(CheckRecive);

@@ -154,15 +154,12 @@ namespace MimeTec.Shoper
         /// </summary>
         private void ShowProgressTitle(string msg)
         {
-            MethodInvoker d = null;
-            if (d == null)
-                d = new MethodInvoker(delegate()
-                {
-                    this.DStatus(msg);
-                });
             try
             {
-                this.Invoke(d);
+                this.Invoke(new MethodInvoker(delegate()
+                {
+                    this.DStatus(msg);
+                }));
             }
             catch (Exception er)
             { }
@@ -327,45 +324,36 @@ namespace MimeTec.Shoper
         /// </summary>
         private void ShowGift(int type, int quantity, int wareid)
         {
-            MethodInvoker d = null;
             switch (type)
             {
                 case 1:
-                    if (d == null)
-                        d = new MethodInvoker(delegate()
-                        {
-                            // The field's current text is parsed as an integer on the UI thread
-                            // before quantity is added.
-                            this.AddSB(quantity);
-                        });
-                    this.Invoke(d);
+                    this.Invoke(new MethodInvoker(delegate()
+                    {
+                        // The field's current text is parsed as an integer on the UI thread
+                        // before quantity is added.
+                        this.AddSB(quantity);
+                    }));
                     ShowLog("[赠送]干了票体积四级的三文鱼，获得福寿币" + quantity);
                     break;
                 case 2:
-                    if (d == null)
-                        d = new MethodInvoker(delegate()
-                        {
-                            this.AddLove(quantity);
-                        });
-                    this.Invoke(d);
+                    this.Invoke(new MethodInvoker(delegate()
+                    {
+                        this.AddLove(quantity);
+                    }));
                     ShowLog("[赠送]终于通过了阿木的考验，获得首页推荐机会，获得黑珍珠" + quantity);
                     break;
                 case 3:
-                    if (d == null)
-                        d = new MethodInvoker(delegate()
-                        {
-                            this.AddGB(quantity);
-                        });
-                    this.Invoke(d);
+                    this.Invoke(new MethodInvoker(delegate()
+                    {
+                        this.AddGB(quantity);
+                    }));
                     ShowLog("[赠送]找酸菜鱼鱼汤泡馍摸到了金币，获得游戏币" + quantity);
                     break;
                 case 4:
-                    if (d == null)
-                        d = new MethodInvoker(delegate()
-                        {
-                            this.AddXp(quantity);
-                        });
-                    this.Invoke(d);
+                    this.Invoke(new MethodInvoker(delegate()
+                    {
+                        this.AddXp(quantity);
+                    }));
                     ShowLog("[赠送]装修引发的超新星爆炸揭示宇宙演化秘密获得犀牛角，经验值" + quantity);
                     break;
                 case 5:
@@ -533,7 +521,7 @@ namespace MimeTec.Shoper
                         // so the order threads that hold those objects see the new level, position
                         // and goods.
                         Shop thisshop = MyShops.Find(findShop.Find);
-                        thisshop.isOpen = Convert.ToInt32(shop["isOpen"]) == 0 ? false : true;
+                        thisshop.isOpen = Convert.ToInt32(shop["isOpen"]) != 0;
                         thisshop.level = Convert.ToInt32(sys_shop["level"]);
                         thisshop.position = i;
                         // A closed shop is either resizing or under construction. The remaining
@@ -634,7 +622,7 @@ namespace MimeTec.Shoper
                     // 总份数
                     int partMax = Convert.ToInt32(Math.Ceiling(Convert.ToDouble(this.MyFriends.Count)/Convert.ToDouble(UserConfig.ScanPartNum)));
                     // 扫描的开始项
-                    int part = UserConfig.ScanPartNum * (int)((this.ScanTimes-1) % partMax);
+                    int part = UserConfig.ScanPartNum * ((this.ScanTimes-1) % partMax);
                     while (i++ < UserConfig.ScanPartNum)
                     {
                         // A short last slice ends early; starting at 20 with 25 friends scans only
