@@ -278,7 +278,7 @@ namespace MimeTec.Shoper
             string btstr = "";
             // buildTime is in seconds and a tick is 100 ns, hence times 10,000,000; 3725 seconds
             // becomes 1小时2分5秒, and parts equal to zero are left out.
-            TimeSpan bt = new TimeSpan(Convert.ToInt64(shop.buildTime) * 10000000);
+            TimeSpan bt = new TimeSpan(shop.buildTime * TimeSpan.TicksPerSecond);
             if (bt.Hours != 0) btstr += "" + bt.Hours + "小时";
             if (bt.Minutes != 0) btstr += "" + bt.Minutes + "分";
             if (bt.Seconds != 0) btstr += "" + bt.Seconds + "秒";

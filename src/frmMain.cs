@@ -262,7 +262,7 @@ namespace MimeTec.Shoper
                                 // time is treated as seconds: one second is 10,000,000 ticks. For
                                 // example, 3725 seconds formats as 1时2分5秒, with zero parts
                                 // omitted.
-                                TimeSpan ts = new TimeSpan(Convert.ToInt64(time) * 10000000);
+                                TimeSpan ts = new TimeSpan(time * TimeSpan.TicksPerSecond);
                                 if (ts.Hours != 0)
                                     timestr = timestr + ts.Hours + "时";
                                 if (ts.Minutes != 0)

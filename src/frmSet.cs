@@ -82,7 +82,7 @@ namespace MimeTec.Shoper
         {
             // Stored seconds times 10,000,000 ticks per second give a TimeSpan whose parts fill
             // the spinners; for example, 3725 becomes 1 h, 2 min and 5 s.
-            TimeSpan ts = new TimeSpan(Convert.ToInt64(UserConfig.ScanSecend) * 10000000);
+            TimeSpan ts = new TimeSpan(UserConfig.ScanSecend * TimeSpan.TicksPerSecond);
 
             this.numS_Hour.Value = ts.Hours;
             this.numS_Minute.Value = ts.Minutes;
@@ -100,7 +100,7 @@ namespace MimeTec.Shoper
 
             this.cmbLoginType.SelectedIndex = UserConfig.LoginType;
 
-            ts = new TimeSpan(Convert.ToInt64(UserConfig.ScanWait) * 10000000);
+            ts = new TimeSpan(UserConfig.ScanWait * TimeSpan.TicksPerSecond);
 
             this.numScanWaitHour.Value = ts.Hours;
             this.numScanWaitMinute.Value = ts.Minutes;
@@ -110,7 +110,7 @@ namespace MimeTec.Shoper
 
             this.numScanPartNum.Value = UserConfig.ScanPartNum;
 
-            ts = new TimeSpan(Convert.ToInt64(UserConfig.RefreshShop) * 10000000);
+            ts = new TimeSpan(UserConfig.RefreshShop * TimeSpan.TicksPerSecond);
 
             this.numR_Hour.Value = ts.Hours;
             this.numR_Minute.Value = ts.Minutes;
