@@ -10,9 +10,9 @@ namespace MimeTec.Shoper
         public const string LoadCollect = "正在载入收藏品...";
         public const string LoadShop = "正在载入餐厅...";
         public const string LoadFriend = "正在载入好友...";
-        public const string LoadSpare = "正在刷新好友列表...";
+        public const string RefreshFriends = "正在刷新好友列表...";
         public const string DataError = "载入数据失败，服务器可能繁忙，请稍后再试。";
-        public const string UnixTimestampEnd = "载入数据时出现异常：";
+        public const string LoadException = "载入数据时出现异常：";
         public const string ScanTipWithHotKey = "按快捷键显示或隐藏窗口：";
     }
 }

@@ -41,15 +41,15 @@ namespace MimeTec.Shoper
                 string name = collection.name;
                 // Groups[name] returns null when no group has that key, so each new collection
                 // name creates a group once, using the name as both key and header.
-                ListViewGroup listViewGroup1 = this.lvwCollection.Groups[name];
-                if (listViewGroup1 == null)
+                ListViewGroup group = this.lvwCollection.Groups[name];
+                if (group == null)
                 {
-                    listViewGroup1 = this.lvwCollection.Groups.Add(name, name);
+                    group = this.lvwCollection.Groups.Add(name, name);
                 }
                 // The same key both selects the collection and indexes its collectables.
                 ListViewItem listViewItem = new ListViewItem(collection.collectables[key]);
                 listViewItem.SubItems.Add(num.ToString());
-                listViewItem.Group = listViewGroup1;
+                listViewItem.Group = group;
                 this.lvwCollection.Items.Add(listViewItem);
             }
         }

@@ -57,7 +57,7 @@ namespace MimeTec.Shoper {
         private System.Collections.Generic.List<Customer> MyCustomers;
         private System.Collections.Generic.List<Shop> MyShops;
         private System.Collections.Generic.Dictionary<int, int> Collectables;
-        private System.DateTime LastLoasShopTime;
+        private System.DateTime LastLoadShopTime;
 
         /// <summary>
         /// 必需的设计器变量。

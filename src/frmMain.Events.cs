@@ -301,7 +301,7 @@ namespace MimeTec.Shoper
             // The deliveryUpgrade parameter is a JSON array indexed by the current lift level.
             // Each entry is a list of [ingredient id, quantity] pairs required for the next level.
             string deliveryParm = XmlParas.GetShopParams("deliveryUpgrade");
-            JavaScriptArray jarr0 = JavaScriptConvert.DeserializeObject(deliveryParm) as JavaScriptArray;
+            JavaScriptArray levelRequirements = JavaScriptConvert.DeserializeObject(deliveryParm) as JavaScriptArray;
 
             while (true)
             {
@@ -323,7 +323,7 @@ namespace MimeTec.Shoper
                 }
 
                 // 电梯已满级: the parameter list has no entry for the lowest shop's level.
-                if (num == -1 || MyShops[num].deliveryUpgrade >= jarr0.Count)
+                if (num == -1 || MyShops[num].deliveryUpgrade >= levelRequirements.Count)
                 {
                     break;
                 }
@@ -333,7 +333,7 @@ namespace MimeTec.Shoper
                 Shop shop = MyShops[num];
 
                 // 电梯升级条件
-                JavaScriptArray jarr = jarr0[shop.deliveryUpgrade] as JavaScriptArray;
+                JavaScriptArray jarr = levelRequirements[shop.deliveryUpgrade] as JavaScriptArray;
                 bool up = true;
 
                 // Every pair must be covered by the remaining counts; a single missing or short
@@ -560,21 +560,21 @@ namespace MimeTec.Shoper
 
                             // The family message is logged only when every member id returned for
                             // the family is already in MyCustomers.
-                            bool f1 = true;
-                            int[] f2 = XmlParas.GetCustomerFamily(find.family_id);
+                            bool familyComplete = true;
+                            int[] familyMembers = XmlParas.GetCustomerFamily(find.family_id);
 
-                            for (int j = 0; j < f2.Length; j++)
+                            for (int j = 0; j < familyMembers.Length; j++)
                             {
-                                FindCustomerClass fcc = new FindCustomerClass(f2[j]);
+                                FindCustomerClass fcc = new FindCustomerClass(familyMembers[j]);
                                 Customer c = MyCustomers.Find(fcc.Find);
 
                                 if (c == null)
                                 {
-                                    f1 = false;
+                                    familyComplete = false;
                                     break;
                                 }
                             }
-                            if (f1)
+                            if (familyComplete)
                             {
                                 ShowLog("遇到新朋友所在家庭：" + find.family_name + "。", LogStyle.Customer);
                             }

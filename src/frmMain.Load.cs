@@ -27,41 +27,41 @@ namespace MimeTec.Shoper
         /// that depends on it. Steps run in a fixed order: the error check, then the secret and
         /// user, collections, customers, shops, customer goods, friends, and finally the optional
         /// jobs. Because any exception leaves the method early, later steps and the
-        /// LastLoasShopTime stamp only happen when all earlier ones succeed.
+        /// LastLoadShopTime stamp only happen when all earlier ones succeed.
         /// </summary>
         private void LoadShop()
         {
             try
             {
-                JavaScriptObject sa = InitGame(1);
+                JavaScriptObject response = InitGame(1);
 
                 // A non-zero "err" means the server rejected the request, so the program reports
                 // bad data and shuts down instead of parsing a partial response. Exit runs on the
                 // window's thread, whose message loop it has to end (under Mono it ends only the
                 // calling thread's).
-                if (Convert.ToInt32(sa["err"]) != 0)
+                if (Convert.ToInt32(response["err"]) != 0)
                 {
                     Program.Err(Constant.WrongData);
                     Invoke(new MethodInvoker(System.Windows.Forms.Application.Exit));
                     return;
                 }
-                JavaScriptObject data = sa["data"] as JavaScriptObject;
+                JavaScriptObject data = response["data"] as JavaScriptObject;
 
                 ShowProgressTitle(Constant.LoadData);
                 // Events are handed to their own background thread so that showing them never
                 // holds up the rest of the load.
                 Thread eventThread = new Thread(new ParameterizedThreadStart(ShowEvents));
                 eventThread.IsBackground = true;
-                eventThread.Start(sa["events"]);
+                eventThread.Start(response["events"]);
 
                 // The secret is stored globally before any worker thread below is started, so
                 // those threads can already use it.
                 GameVars.secret = data["secret"].ToString();
-                JavaScriptObject tp = data["user"] as JavaScriptObject;
-                User.name = tp["name"].ToString();
-                if (tp.ContainsKey("rank"))
+                JavaScriptObject user = data["user"] as JavaScriptObject;
+                User.name = user["name"].ToString();
+                if (user.ContainsKey("rank"))
                 {
-                    User.rank = tp["rank"].ToString();
+                    User.rank = user["rank"].ToString();
                 }
                 // LoadShop runs off the UI thread, so the user name label is updated through
                 // Invoke.
@@ -72,9 +72,9 @@ namespace MimeTec.Shoper
                 // Collectables is replaced, not cleared, so a reload starts from an empty map even
                 // when the response has no "collections" key.
                 Collectables = new Dictionary<int, int>();
-                if (tp.ContainsKey("collections"))
+                if (user.ContainsKey("collections"))
                 {
-                    JavaScriptObject jcollects = tp["collections"] as JavaScriptObject;
+                    JavaScriptObject jcollects = user["collections"] as JavaScriptObject;
                     if (jcollects != null)
                     {
                         foreach (KeyValuePair<string, object> kvp in jcollects)
@@ -94,34 +94,34 @@ namespace MimeTec.Shoper
                     }
                 }
 
-                if (tp.ContainsKey("customers"))
+                if (user.ContainsKey("customers"))
                 {
                     // The raw customers value is passed to LoadCustomers unparsed, and parsing
                     // happens on that thread.
                     Thread customerThread = new Thread(new ParameterizedThreadStart(LoadCustomers));
                     customerThread.IsBackground = true;
-                    customerThread.Start(tp["customers"]);
+                    customerThread.Start(user["customers"]);
                 }
 
-                if (tp.ContainsKey("giftCount"))
+                if (user.ContainsKey("giftCount"))
                 {
                     Thread t = new Thread(new ParameterizedThreadStart(GetGift));
                     t.IsBackground = true;
-                    t.Start(tp["giftCount"]);
+                    t.Start(user["giftCount"]);
                 }
 
-                if (tp.ContainsKey("daily"))
+                if (user.ContainsKey("daily"))
                 {
                     Thread t = new Thread(new ParameterizedThreadStart(DailyMissions));
                     t.IsBackground = true;
-                    t.Start(tp["daily"]);
+                    t.Start(user["daily"]);
                 }
 
                 // The two arrays are read by the same index i below, so they must list shops in
                 // the same order, and shops must have at least as many entries as havestShops.
-                JavaScriptArray havestShops = tp["havestShops"] as JavaScriptArray;
-                JavaScriptArray shops = tp["shops"] as JavaScriptArray;
-                int maxShopCount = Convert.ToInt32(tp["maxShopCount"]);
+                JavaScriptArray havestShops = user["havestShops"] as JavaScriptArray;
+                JavaScriptArray shops = user["shops"] as JavaScriptArray;
+                int maxShopCount = Convert.ToInt32(user["maxShopCount"]);
 
                 ShowProgressTitle(Constant.LoadShop);
                 // MyShops is recreated and the shop list view is cleared before the loop, so a
@@ -230,7 +230,7 @@ namespace MimeTec.Shoper
                 // RefreshFriend is started only for LoginType 0.
                 if (UserConfig.LoginType == 0)
                 {
-                    ShowProgressTitle(Constant.LoadSpare);
+                    ShowProgressTitle(Constant.RefreshFriends);
                     Thread thr = new Thread(new ThreadStart(RefreshFriend));
                     thr.IsBackground = true;
                     thr.Start();
@@ -245,17 +245,17 @@ namespace MimeTec.Shoper
 
                 if (UserConfig.DeliveryUpgrade)
                 {
-                    if (tp.ContainsKey("nextDeliverySec"))
+                    if (user.ContainsKey("nextDeliverySec"))
                     {
                         Thread thr = new Thread(new ParameterizedThreadStart(CheckDelivery));
                         thr.IsBackground = true;
-                        thr.Start(tp["nextDeliverySec"]);
+                        thr.Start(user["nextDeliverySec"]);
                     }
                 }
 
                 // This timestamp is reached only when every step above finished without an
                 // exception.
-                LastLoasShopTime = DateTime.Now;
+                LastLoadShopTime = DateTime.Now;
             }
             catch (KeyNotFoundException)
             {
@@ -265,7 +265,7 @@ namespace MimeTec.Shoper
             {
                 // Any other failure is written to the log with its message, and the load stops
                 // wherever it was.
-                WriteLog(Constant.UnixTimestampEnd + ex.Message);
+                WriteLog(Constant.LoadException + ex.Message);
             }
         }
 

@@ -34,7 +34,7 @@ namespace MimeTec.Shoper
 			BuildShop
 		}
 
-		private sealed partial class x
+		private sealed class CoinsAndLoveReward
 		{
 			public frmMain cl;
 

@@ -91,11 +91,11 @@ namespace MimeTec.Shoper
             string post = @"_s=" + GameVars.sessionkey + @"&bridgeJsonStr=" + json;
             string str = Program.httpHelper.GetHtmls(url, post, true);
             str = Program.HexToUnicode(str);
-            JavaScriptObject sa = JavaScriptConvert.DeserializeObject(str) as JavaScriptObject;
+            JavaScriptObject response = JavaScriptConvert.DeserializeObject(str) as JavaScriptObject;
             // The account's fields are shown from the user object by ShowUserName.
-            if (sa.ContainsKey("data"))
-                userData = (sa["data"] as JavaScriptObject)["user"] as JavaScriptObject;
-            return sa;
+            if (response.ContainsKey("data"))
+                userData = (response["data"] as JavaScriptObject)["user"] as JavaScriptObject;
+            return response;
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace MimeTec.Shoper
             }
             catch (Exception ex)
             {
-                WriteLog(Constant.UnixTimestampEnd + ex.Message);
+                WriteLog(Constant.LoadException + ex.Message);
             }
         }
 

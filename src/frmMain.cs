@@ -588,7 +588,7 @@ namespace MimeTec.Shoper
                     this.ShowLog("[程序]完成抓取订单信息", LogStyle.Scan2);
                     this.ShowProgressTitle("");
                     // Records when the last refresh finished successfully.
-                    this.LastLoasShopTime = DateTime.Now;
+                    this.LastLoadShopTime = DateTime.Now;
                 }
                 catch (KeyNotFoundException) { ShowLog("获取订单失败(给阿木的错误，请附带GameVars保留LOG，并联系ZETA，FROM：XX" + 6*12+2 + ")"); }
                 catch (Exception er)
