@@ -408,21 +408,22 @@ namespace MimeTec.Shoper
         /// <summary>
         /// 加载商店商品
         /// </summary>
-        /// <param name="shop">商店</param>
+        /// <param name="shop_data">商店</param>
         /// <param name="userData">用户数据</param>
-        public void LoadShopItems(object shop, FluorineFx.Json.JavaScriptObject userData)
+        public void LoadShopItems(object shop_data, FluorineFx.Json.JavaScriptObject userData)
         {
             Control.CheckForIllegalCrossThreadCalls = false;
+            Shop shop = shop_data as Shop;
             this.labSB.Text = userData["sell_money"].ToString();
             this.labLevel.Text = userData["level"].ToString();
             this.plabXp.Value = Convert.ToInt32(userData["exp"]);
             this.plabXp.Text = "";
-            int num1 = 0;
+            int emptyCount = 0;
             foreach (FluorineFx.Json.JavaScriptObject javaScriptObject in (IEnumerable)userData["item"])
             {
                 if (javaScriptObject != null)
                 {
-                    foreach (Good goods in (shop as Shop).goods)
+                    foreach (Good goods in shop.goods)
                     {
                         if ((int)javaScriptObject["good_id"] == goods.id)
                         {
@@ -436,23 +437,23 @@ namespace MimeTec.Shoper
                     }
                 }
                 else
-                    ++num1;
+                    ++emptyCount;
             }
-            ListViewItem listViewItem = this.lvwShops.Items[(shop as Shop).position];
-            if (num1 > 0)
+            ListViewItem listViewItem = this.lvwShops.Items[shop.position];
+            if (emptyCount > 0)
             {
                 listViewItem.SubItems[4].Text = "缺货";
                 listViewItem.SubItems[4].ForeColor = Color.Red;
             }
             else
             {
-                int num2 = 0;
-                foreach (Good goods in (shop as Shop).goods)
+                int fullCount = 0;
+                foreach (Good goods in shop.goods)
                 {
                     if (goods.quantity == 100)
-                        ++num2;
+                        ++fullCount;
                 }
-                if (num2 == (shop as Shop).goods.Count)
+                if (fullCount == shop.goods.Count)
                 {
                     listViewItem.SubItems[4].Text = "满仓";
                     listViewItem.SubItems[4].ForeColor = Color.Blue;
